@@ -126,6 +126,13 @@ namespace RalmeLio
         public string Password { get; set; }
 
         public bool UseServerIcons { get; set; }
+
+        public AccountDetails Account { get; set; } = new AccountDetails();
+    }
+
+    public class AccountDetails
+    {
+        public bool JMDSite { get; set; }
     }
 
     /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
+using Application = Xamarin.Forms.Application;
 using Xamarin.Forms.Xaml;
 namespace RalmeLio
 {

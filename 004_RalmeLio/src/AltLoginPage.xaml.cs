@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Xamarin.Forms.PlatformConfiguration;
+using Application = Xamarin.Forms.Application;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
@@ -69,7 +71,7 @@ namespace RalmeLio
         {
           mCache = new CacheModel();
         }
-        if(Device.RuntimePlatform == Device.Android)
+        if(Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android)
         {
           loginbtn.BackgroundColor = Color.White;
         }

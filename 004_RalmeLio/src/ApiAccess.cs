@@ -22,6 +22,7 @@ namespace RalmeLio
 	{ 
         #region properties
 		private TimeSpan mTimeout;
+		private Uri mApiUrl;
         private AccountObj mLogin;
         private ObservableCollection<CMDevice> mAllDevices;
         private string mOneSignalID = "";
@@ -127,6 +128,16 @@ namespace RalmeLio
         }
 
 
+        /// <summary>
+        /// True when a remembered login is stored; Login with null credentials then reuses it.
+        /// </summary>
+        public bool LoggedIn
+        {
+            get { return Task.Run(() => Storage.LoadFromStorage()).Result.Account != null; }
+        }
+
+        public DeviceInfo Device { get; } = new DeviceInfo();
+
         public Coordinates MapPosition { get; set; }
 
 		private static string sResourceSource = null;
@@ -164,7 +175,7 @@ namespace RalmeLio
                 {
                     lVersion = lDM.GetOSVersion();
                 }
-                if (Device.RuntimePlatform == Device.iOS)
+                if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS)
                 {
                     lOS = Convert.ToInt32(OSTypeEnum.iOS);
                 }
@@ -262,6 +273,13 @@ namespace RalmeLio
 				ClearError();
 				mLogin = null;
 				lRequest.Timeout = TimeSpan.FromSeconds(5);
+				if (Account == null && (lCache = await Storage.LoadFromStorage()).Account != null)
+				{
+					Account = lCache.Account.AccountName;
+					Username = lCache.Account.Username;
+					Password = lCache.Account.Password;
+					RememberMe = true;
+				}
 				lUrl = "api/MobileApp/Login?AccountName=" + Account + "&AccountUserName=" + Username + "&AccountPassword=" + Password + "&pType=" + ((int)App.ApplicationType).ToString();
                 LogCall(lUrl);
 
@@ -829,7 +847,7 @@ namespace RalmeLio
 			{
 				await GetDevices(true);
 				await GetFences();
-				Device.StartTimer(TimeSpan.FromSeconds(5), () =>
+				Xamarin.Forms.Device.StartTimer(TimeSpan.FromSeconds(5), () =>
 				{
 					if (mLogin == null) { return false; }
 					GetDevices(false);

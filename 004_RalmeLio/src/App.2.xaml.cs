@@ -1,7 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
-using RalmeLio.Models.Responses;
-using RalmeLio.Services;
-using RalmeLio.Views;
+using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -33,6 +31,27 @@ namespace RalmeLio
         /// code that scales or lays out markers should not assume all icons share one size.
         /// </summary>
         public static string StartXBase64 => "iVBORw0KGgoAAAANSUhEUgAAADIAAAA0CAMAAAD/uJueAAAABGdBTUEAALGPC/xhBQAAAwBQTFRFUFFTfIKHgoeKYWRoubq8TE5Q5ujoUlBS+/v7qq2w6Onqio+TgIaNmaGniJCXCAgIio6TkZSYUlFSe4CFx8jJOTk6kpmfoKKlcnZ5lJWX7O3vy8zP2NnbnaOoc3Z6oKettbm+aGlspaapgoWJUFJUUVJUtLW37/DxdHZ4QUJDuLq8UlNVbnJ2R0hJXFxdysvNLSwsq62wcXZ6Z2puVVRVdHd70tPUaG1x6OnqcXR4eHyAVldZ4ODi3N3faWtva25xWltdXV9iwsXIn6SpaW9yRUVGeH2BAAAAydO/pLqEyt2zk8idXqhpnMhSe7ZMztXPvdKjk6iAM5c9WXxT3e3Pir2NSWFJeql8Qn5HfrdGYoRkzeDMZbBhudhrrNCMtdmvhp+JUmxXO3w+Vps+R4w8c4l7jrNZfZl3Z6xJyOGjxd+RhKRsb6xNnLCaq9BXZntthKxOaKE8lcNFRWVEdLNPOG1E1Oi6XHhiRn0+XpdORHFL7vboWYhaaoxvL3U2T3dYdZFvLmY1cXh8NGsyr7S4i5OakKSTZJJf0NLUYWNmSZdENzY2hLc8UY5Bt9iEkpaZrLG2f5GBdbFAIGUv+fn6KGcyk8ZuWalPaqxCPz4/oaSn6OnrTINMLG41j5eeTExNTaVLNnI1hL5i1NXWYqlDd7dbgLxiSKRKj8RnzM3PUKdMlJmaoM5yr9V9Q6JIho6UUVNUisFmGl8sHmEwNm40qa6xo6mvfLldO5xFmclw5OTmcXZ609PVj5OW19fZnqSqlp2kp9J4Zmps9vf34eHj5uboMog/VKNEtdd/R59FQJ5GsLKzsrS2q9R7t7i6ValOXKtQYa1RZ69TbbJVu7y+dHl+n6KltLe5c7RYMoU+nKCjW6VEmp6gu9qDz9DSaXB0M4tApaipl5udio+R3d7f7u3vM49BNnU2ra+xTaFFwNyHuLu9f4SJM306wMHDMoE8NZtFfIGEwsXHxsfI/Pz82tvdNJNDbXN3M5hFNXk48vLzvb7BhImNycrMqKus////EoaePwAAAEh0Uk5Tx/3q2uTw6Xvo9tzwx/emGdzI3Of0kPGzhpgpyNdGtmb8rOyhklzUv9Yyoqzj1e8p/VhGcSYwYvI2mWD+GoHHEf7+ETYE/v4Ax+DHCAAAB1NJREFUSMd9lmVcW1kah++678yO+0zdXZHihN/OrMzsjk/brbsbUrzFoTgUhyIDhTYUBgsJkoS2SCkSgRACsZIlITRGSnKTu++5oZTaPh+SD8nze9//Peee92BeT+PhvGn9Bju7eU5OTktfnc8pM/x6ybatjh5z/4I9Lay3e53LbWw0GrlSq9kiamJnsfRywxvLP3yZYv9HlepnGgqFqykX8znaMrosy6Q3yUTqrvlvu79I8fgzlYrjuEqlis+0dirVlkhDGxjsSG23VRD/hw+fV9zfyg0LC6NSqQwhz9rZrbbQDTKZzFBYpuUoeOVSDcX+WeXjP7W0tOTmhuUKBQKxgm+20MW7jp46derAgQMHqTypijtifOdp5ePa5uZmAVg1EoG4potj4QedPrNjeBy4eyLWH6cYRxopG+Yq6xJqamprQbssEWZauzjmxLgzO8ZnODJ+wtc4YqSoKJueKO6ffMK/nJBQU6vMlKDo3cGnT1wBhgFS2nHMm6vB45fOKm7vq80cZTf/sloo4YkV3Wb/2BM37iJmtOHx4VMncYaE95vHyjaLTqsFS2stR9GVEbF/v0FCancPXzg8PHw3TiPhKYSv2JQ19EhRmQU0Zbkws6bL/E3SmXsIJN27ckFPZMmJC0cq/ATWLq2dTflAZmgqRBYPBTEfPx1b0QqQ2pWLBJFydOfnpotHBphKjm7xK0jZnNVGY4PVpCzniTs5/LjYMxUVNqm1FQxC/+n4vSv6H274ZOpEWnukLDHJ5chqIoOos5NiSxuACsQFwsbh1sPEXwcSRQb2Ag/Ma+tv9SksE2h8IayheldR7HelaQDSdrJmFOLzL4njDQF0Wtt8Z8xrm9zE0utTUtoEEITD901K+u7WrVIgLa30cRE9+vii9d8imoGzEXN738BuA4vQkpsxfG9S0j+uXbt2CyhtIObAOtrqozREctZjjm9YRLBnaTQFWkNtxNWkpHN1JSUloJV8OVexNlT4JhZazBsw926OWmcpo1ussBl1yn1Xr149V1xcV1dXUncrZaYlRNsXaQ3HvEVa9TxsnVXRBZaWA5tRWxiwF5RjAwMDxcXFAzuflNDrgyHfua8tZrMT9q6AJwaLr0DvochnqKio6FB/fz9YAyUXZ9OzElG6Y2fNSv5K7C+McomQl2m1dqt19M44pBT19fWTpM12dbAOpTt0Fvb7Fux1XCplxEuEnWZdmSw8bgjR29vbBxz6z4whC0bh6uqKzsL7sQXjUjQqHJcy0IHSdjDuzp07Q0PpPT1g9ZZAdj08fnOELdy5obM1tc1bMKMxFFlSHRwP8ojoOyTp6WBtRzsyMeJosC/Z5cDAoaGva5tbfoE1GkdGjKGh0jKRgSb3j/4vyfX79++nQ1t6a3pvj63Lvv6+or27m1tyV2A/11BCwWLQm9hyU3Z0e3s7cvKvX98OIQy+UK3H1mbf0NA+piBXtRCemBTXUBrjDXCWyrOjOzraSfJvQhHT92Q51GVPLzwWH00ublyELRfzJPFSXMiGkzEre6q+vr4DaP/XVwRhCW7Ph3JIAyCiH5VKYS7DNpv5CitPyMuS61ns7NGHCPC2mwhaxM0fgXxSy4duo72pmhGXjdjWpjKdubtTbILtb8je8wh4+OhRxw+E/nj9TeBHUiMjxp1UGV1fc8Yc5XJ2k8jSyUrJMtD9p6cQj6Y+IwjO4EPoEVk3yVbbo7O5jVEOCz0wtyUmFktOi6TBUNAFjN1+gPgbrHg2WfDh407rO/Z5U5gOeYvg3d9Ml7VBVxYaXatMDJwcBW7rCZP3A1vBWXHKR8V0yVvlDMqaX5KTxNKkUyrKcwIHBwdvQ5BwMMmCs97g90bXyowV5Dn2NrzAZp1Ox+nMFJzPmZic/EZPaL8dvA3MeFMgjn6riqr0zHAnFXcGzAdFl7JLLGRokgMnJr4iTEGTk5ODqKDNG30wumc/08Ez5qOZM3mBSsooFyqsQgZOOZ86Pe2/a/cEMDk54yFxOrvRJS/D03lG8VjJpahwCS8e14TuTs4ZGwucRkxMPBYHJ6f3SKPyMmLsZofF+i2wmTUSNN1GziMHMT3HC0wOZ1Z6xqxyezKSNrhGMZm4Ck23k8nJqT8VFBSMFZAeaebkHEdB1trPHXwLHVxcmTiah/jJ6urUSz8hCpA5NpaTmpNodMjLWPvR0+N10a8qK42hRphukv3VVSBdsmmXclKrzidSIPpap2eH+LJVeZVcMBgScXhIVXV1cmpISEhqcnJyVZAUrWHMUrfnbxdvelbCuQHTrVsXUF1dXQXAV4gGN8Iaxry25kV3mI1vrpZKYLqpLbR/hgcE+fn5BXnvb6FyIXqG09aX3JSWrSiHyWcpZNNkIi0/wdrc3ALvoYtn3ruOL7tcQaXFSl2kjGaItKiVCXAEhWlGXPNWr3v5fYyc6B/IaDK6Rau8XANHkMoYtXree17/X/Fy3Pb7Jrge8WtqBbl448p3Nj3z+wsUuG28t3n54t/x3np1gf0m5+d+/R+ypHeX7/uYbQAAAABJRU5ErkJggg==";
+        /// <summary>
+        /// No art ships for the icons below, so each is one blank 1x1 PNG placeholder.
+        /// </summary>
+        public static string BlankBase64 => "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
+        public static string BackBase64 => BlankBase64;
+        public static string IdleBase64 => BlankBase64;
+        public static string HeartbeatBase64 => BlankBase64;
+        public static string PluggedInBase64 => BlankBase64;
+        public static string UnpluggedBase64 => BlankBase64;
+        public static string MovingBase64 => BlankBase64;
+        public static string PositionBase64 => BlankBase64;
+        public static string StopXBase64 => BlankBase64;
+        public static string UpdateBase64 => BlankBase64;
+        public static string ABase64 => BlankBase64;
+        public static string BBase64 => BlankBase64;
+        public static string CBase64 => BlankBase64;
+        public static string FollowBase64(FollowEnum Follow) => BlankBase64;
+        public static string SatelliteBase64(bool On) => BlankBase64;
+        public static string TrafficBase64(bool On) => BlankBase64;
+        public static string RouteBase64(bool On) => BlankBase64;
+        public static string FenceBase64(bool On) => BlankBase64;
         #endregion Base64
 
     #region Parameters

@@ -1,8 +1,6 @@
 using System;
 using Xamarin.Forms;
-using RalmeLio.ViewModels;
 using PCLStorage;
-using RalmeLio.Views;
 using System.Threading.Tasks;
 using Com.OneSignal;
 using Syncfusion.Licensing;
@@ -138,5 +136,7 @@ namespace RalmeLio
 		public static ApiAccess Api { get; set; }
 		public static string On { get; set; }
 		public static string Off { get; set; }
+		public static string OneSignalAppID { get; set; }
+		public static ImageSource VendorLogo { get; set; }
 	}
 }

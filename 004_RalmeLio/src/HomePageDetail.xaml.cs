@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-
+using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Maps;
@@ -601,7 +601,7 @@ namespace RalmeLio
 				// Commas are replaced with dots so that cultures using a decimal comma still
 				// produce coordinates the URL can read.
 				string options = "http://maps.google.com/maps?q=&layer=c&cbll=" + App.Api.SelectedDevice.Lat.ToString().Replace(",", ".") + "," + App.Api.SelectedDevice.Lon.ToString().Replace(",", ".") + "&cbp=12," + App.Api.SelectedDevice.Heading.ToString().Replace(",", ".") + ",0,0,0";
-				Device.OpenUri(new Uri(options));
+				Xamarin.Forms.Device.OpenUri(new Uri(options));
 			}
 			catch (Exception ex)
 			{

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Application = Xamarin.Forms.Application;
 
 namespace RalmeLio
 {
@@ -97,7 +98,7 @@ namespace RalmeLio
             }
         }
 
-        private String GenerateUID()
+        public static String GenerateUID()
         {
             String s;
             String str2 = "";

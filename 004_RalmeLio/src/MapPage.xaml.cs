@@ -821,7 +821,7 @@ namespace RalmeLio
 				// comma-decimal culture stay valid in the query string.
 				string lURI = "http://maps.google.com/maps?q=&layer=c&cbll=" + App.Api.SelectedDevice.Lat.ToString().Replace(",", ".") + "," +
 					App.Api.SelectedDevice.Lon.ToString().Replace(",", ".") + "&cbp=12," + App.Api.SelectedDevice.Heading.ToString().Replace(",", ".") + ",0,0,0";
-				Device.OpenUri(new System.Uri(lURI));
+				Xamarin.Forms.Device.OpenUri(new System.Uri(lURI));
 			}
 			catch (Exception ex)
 			{

@@ -1,4 +1,3 @@
-using Android.App;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
