@@ -70,6 +70,7 @@ namespace CodeMonkey.Droid
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessCoarseLocation) == Android.Content.PM.Permission.Granted || ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted)
             {
               RalmeLio.ApiAccess.LocationAllowed = true;
+              ((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 5000, 10, this);
             }
 
             RalmeLio.App.VendorLogo = (ImageSource)"mainlogo.png";
@@ -102,6 +103,7 @@ namespace CodeMonkey.Droid
                     if (permissions[i] == Manifest.Permission.AccessCoarseLocation || permissions[i] == Manifest.Permission.AccessFineLocation)
                     {
                       RalmeLio.ApiAccess.LocationAllowed = grantResults[i] == Android.Content.PM.Permission.Granted;
+                      if (RalmeLio.ApiAccess.LocationAllowed) ((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 5000, 10, this);
                       return;
                     }
                     else if (permissions[i] == Manifest.Permission.ReadPhoneState)
