@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Maps;
+using Xunit;
+
+namespace RalmeLio.Tests
+{
+    /// <summary>The fleet map (MapPage, and HomePage with HomePageDetail), driven from MainActivity against the server stand-in.</summary>
+    public class MapTests
+    {
+        static T View<T>(AppSession s, string name) where T : Element => s.Host.OnMain(() => s.Host.CurrentPage.FindByName<T>(name));
+
+        static string[] DevicePins(AppSession s) =>
+            s.Host.OnMain(() => View<CMMap>(s, "MainMap").Pins.OfType<CMMarker>().Where(p => !p.IsUser).Select(p => p.Label).ToArray());
+
+        static CacheModel Stored() => new StorageModel().LoadFromStorage().Result;
+
+        static string Rows(AppSession s) => string.Join(",", s.Host.OnMain(() => View<NativeListView>(s, "lvwDevices").Items.Select(d => d.Name)));
+
+        static void Near(double expected, double actual, double tolerance) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
+
+        [Fact]
+        public void TheDeviceListShowsEachDeviceAndFollowsTheRefresh()
+        {
+            using var s = new AppSession();
+            string before = s.Screen;
+            Assert.Matches(@"\[\d\] Van 1 \| Moving \| \d\d/\d\d/\d{4} \d\d:\d\d:\d\d", before);
+            Assert.Equal(4, s.Host.OnMain(() => View<NativeListView>(s, "lvwDevices").TemplatedItems.Count));
+            Assert.True(s.Host.OnMain(() => App.Api.Devices.All(d => d.ListImageSource != null)));
+            s.Run("wait 6");
+            string row(string screen) => screen.Split('\n').First(l => l.Contains("] Van 1 |"));
+            Assert.NotEqual(row(before), row(s.Screen));
+        }
+
+        [Fact]
+        public void SearchMatchesNameUidOrDriverAndTheGroupPickerFilters()
+        {
+            using var s = new AppSession();
+            s.Run("type txtSearch VAN");
+            Assert.Equal("Camera Van 4,Van 1", Rows(s));
+            Assert.DoesNotContain("cmbGroups", s.Screen);
+            s.Run("type txtSearch 643817");
+            Assert.Equal("Car 2", Rows(s));
+            s.Run("type txtSearch alex");
+            Assert.Equal("Car 2", Rows(s));
+            s.Run("tap imgClearFilter");
+            Assert.Equal("Camera Van 4,Car 2,Truck 3,Van 1", Rows(s));
+            s.Run("pick cmbGroups Vans");
+            Assert.Equal("Camera Van 4,Truck 3,Van 1", Rows(s));
+            s.Run("pick cmbGroups All");
+            Assert.Equal(4, Rows(s).Split(',').Length);
+        }
+
+        [Fact]
+        public void PickingADeviceShowsItsPinRegionStatusAndAuxDrawer()
+        {
+            using var s = new AppSession();
+            s.Run("tap \"Van 1\"");
+            string screen = s.Run("wait 1");
+            CMDevice van = s.Host.OnMain(() => App.Api.SelectedDevice);
+            Assert.Equal("Van 1", van.Name);
+            Assert.Equal(new[] { "Van 1" }, DevicePins(s));
+            MapSpan region = View<CMMap>(s, "MainMap").VisibleRegion;
+            Near(van.Lat, region.Center.Latitude, 0.01);
+            Near(0.805, region.Radius.Kilometers, 0.01);
+            Assert.Contains("lblAccuracy \"" + van.AccuracyStr + "\"", screen);
+            Assert.Contains("\"" + van.Address + "\"", screen);
+            Assert.Contains("\"" + van.SpeedStr + "\"", screen);
+            Assert.Contains("Last Comm Time:", s.Run("tap imgExtras"));
+            s.Run("pick cmbDevices \"Car 2\"");
+            Assert.Equal(new[] { "Car 2" }, DevicePins(s));
+            Assert.Contains("DeviceGrid", s.Run("back"));
+            s.Run("back");
+            Assert.IsType<MainPage>(s.Host.CurrentPage);
+            Assert.Null(App.Api.CurrentLogin);
+        }
+
+        [Fact]
+        public void AllShowsEveryDeviceAndFitsTheRegionAroundThem()
+        {
+            using var s = new AppSession();
+            s.Run("tap All");
+            s.Run("wait 1");
+            Assert.Equal(4, DevicePins(s).Length);
+            var (devices, region) = s.Host.OnMain(() => (App.Api.Devices.ToList(), View<CMMap>(s, "MainMap").VisibleRegion));
+            double minLat = devices.Min(d => d.Lat), maxLat = devices.Max(d => d.Lat), minLon = devices.Min(d => d.Lon), maxLon = devices.Max(d => d.Lon);
+            Near((minLat + maxLat) / 2, region.Center.Latitude, 0.005);
+            Near((minLon + maxLon) / 2, region.Center.Longitude, 0.005);
+            double corner = CMMap.GetDistance((minLat + maxLat) / 2, (minLon + maxLon) / 2, maxLat, maxLon);
+            Near(corner * 1.2, region.Radius.Kilometers, corner * 0.1);
+        }
+
+        [Fact]
+        public void FollowCyclesOnMeOffAndFallsBackToOffWithoutLocation()
+        {
+            using var s = new AppSession();
+            s.Run("geo 53.47 -2.25");
+            s.Run("tap \"Van 1\"");
+            s.Run("wait 1");
+            Assert.Equal(FollowEnum.FollowOn, Stored().Follow);
+            s.Run("tap imgFollow");
+            Assert.Equal(FollowEnum.FollowMe, Stored().Follow);
+            Near(53.47, View<CMMap>(s, "MainMap").VisibleRegion.Center.Latitude, 1e-6);
+            s.Run("tap imgFollow");
+            Assert.Equal(FollowEnum.FollowOff, Stored().Follow);
+            s.Run("tap imgFollow");
+            Assert.Equal(FollowEnum.FollowOn, Stored().Follow);
+            Near(1.609, View<CMMap>(s, "MainMap").VisibleRegion.Radius.Kilometers, 0.01);
+            ApiAccess.LocationAllowed = false;
+            try
+            {
+                s.Run("tap imgFollow");
+                Assert.Equal(FollowEnum.FollowOff, Stored().Follow);
+            }
+            finally { ApiAccess.LocationAllowed = true; }
+        }
+
+        [Fact]
+        public void MapTogglesAndIconSizeAreStoredAndRestoredAtTheNextStart()
+        {
+            using var s = new AppSession(login: false);
+            s.Login(remember: true);
+            s.Run("tap \"Van 1\"");
+            s.Run("tap imgMapType");
+            s.Run("tap imgFence");
+            Assert.NotEmpty(View<CMMap>(s, "MainMap").Fences);
+            s.Run("back");
+            s.Run("tap Settings");
+            s.Run("pick cmbMapIcon 200%");
+            s.Run("back");
+            s.Run("tap \"Van 1\"");
+            s.Run("tap imgTraffic");
+            CacheModel stored = Stored();
+            Assert.True(stored.Satellite && stored.Traffic && stored.ShowFencesOnMap);
+            Assert.Equal(200, stored.MapIconZoom);
+
+            s.Restart();
+            Assert.IsType<MapPage>(s.Host.CurrentPage);
+            CMMap map = View<CMMap>(s, "MainMap");
+            Assert.Equal(MapType.Hybrid, map.MapType);
+            Assert.True(map.IsTrafficVisible);
+            Assert.NotEmpty(map.Fences);
+            Assert.Equal(2.0, App.Instance.MapIconZoom);
+        }
+
+        [Fact]
+        public void RouteStreetViewAndStartAlertWorkOnTheSelectedDevice()
+        {
+            using var s = new AppSession();
+            s.Run("geo 53.47 -2.25");
+            s.Run("tap \"Car 2\"");
+            s.Run("tap imgRoute");
+            Assert.NotEmpty(View<CMMap>(s, "MainMap").Route);
+            s.Run("tap imgRoute");
+            Assert.Null(View<CMMap>(s, "MainMap").Route);
+
+            s.Run("tap imgStreet");
+            CMDevice car = App.Api.SelectedDevice;
+            Assert.Contains("cbll=" + car.Lat.ToString().Replace(",", "."), s.Host.OpenedUris.Last().ToString());
+
+            Assert.Contains("Start alert set", s.Run("tap imgArm"));
+            s.Run("alert OK");
+            Assert.Equal((int)AlertState.Enabled, car.StartAlert);
+            Assert.Equal("disarmbtn.png", ((FileImageSource)View<Image>(s, "imgArm").Source).File);
+            s.Run("tap imgArm");
+            s.Run("alert OK");
+            Assert.Equal((int)AlertState.Disabled, car.StartAlert);
+        }
+
+        [Fact]
+        public void OtherAppUsersAppearAsPinsAndStayWhenTheDeviceChanges()
+        {
+            using var s = new AppSession();
+            s.Run("wait 6");
+            s.Run("tap \"Van 1\"");
+            var pins = s.Host.OnMain(() => View<CMMap>(s, "MainMap").Pins.OfType<CMMarker>().ToList());
+            Assert.Contains(pins, p => p.IsUser && p.Label == "Chris (office)");
+            Assert.Contains(pins, p => !p.IsUser && p.Label == "Van 1");
+        }
+
+        [Fact]
+        public void TheBannerShowsTheApiErrorAndHidesWhenTheRefreshClearsIt()
+        {
+            using var s = new AppSession();
+            s.Host.OnMain(() => App.Api.ErrorHandler("Server busy"));
+            Assert.Contains("lblBanner \"Server busy\"", s.Screen);
+            Assert.DoesNotContain("lblBanner", s.Run("wait 6"));
+        }
+
+        [Fact]
+        public void ReportsShowThePdfOrTheServersMessage()
+        {
+            using var s = new AppSession();
+            s.Run("tap \"Van 1\"");
+            Assert.Contains("[1] Stops", s.Run("tap Reports"));
+            s.Run("pick cmbReports Stops");
+            s.Run("pick dtpFrom " + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
+            s.Run("tap Report");
+            Assert.IsType<ReportPage>(s.Host.CurrentPage);
+            Assert.True(View<Syncfusion.SfPdfViewer.XForms.SfPdfViewer>(s, "pdfViewer").PageCount > 0);
+            s.Run("back");
+            s.Run("tap Reports");
+            s.Run("pick dtpFrom 2025-01-01");
+            Assert.Contains("lblMessage \"Reports cover at most 62 days.\"", s.Run("tap Report"));
+        }
+
+        [Fact]
+        public void SettingsLogoutReturnsToTheLoginPageWithoutAutoSignIn()
+        {
+            using var s = new AppSession(login: false);
+            s.Login(remember: true);
+            s.Run("tap Settings");
+            Assert.IsType<SettingsPage>(s.Host.CurrentPage);
+            s.Run("tap \"Log out\"");
+            s.Run("wait 1");
+            Assert.IsType<MainPage>(s.Host.CurrentPage);
+            Assert.Null(App.Api.CurrentLogin);
+        }
+
+        [Fact]
+        public void HomePageFollowsItsMenuAndItsDetailListsAndMapsDevices()
+        {
+            using var s = new AppSession();
+            s.Host.OnMain(() => Application.Current.MainPage = new HomePage());
+            Assert.Contains("== HomePageDetail ==", s.Run("screen"));
+            s.Run("tap Menu");
+            Assert.True(s.Host.OnMain(() => ((HomePage)Application.Current.MainPage).IsPresented));
+            s.Run("pick MenuItemsListView Settings");
+            Assert.Contains("== HomePageDetail \"Settings\" ==", s.Screen);
+            s.Run("tap \"Car 2\"");
+            Assert.Equal(new[] { "Car 2" }, DevicePins(s));
+            Assert.Equal("Car 2", View<Label>(s, "lblActive").Text);
+            s.Run("back");
+            Assert.Contains("lvwDevices", s.Screen);
+            s.Run("back");
+            Assert.IsType<MainPage>(s.Host.CurrentPage);
+        }
+    }
+}
