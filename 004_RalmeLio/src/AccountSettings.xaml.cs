@@ -20,6 +20,31 @@ namespace RalmeLio
       LoadPage();
     }
 
+    void LoadPage()
+    {
+      try
+      {
+        var lAccount = App.Api.CurrentLogin;
+        foreach (DisanceUnits lUnit in Enum.GetValues(typeof(DisanceUnits)))
+        {
+          mDistances.Add(new BaseModel() { ID = (int)lUnit, Name = lUnit.ToString() });
+        }
+        mFormats.Add(new BaseModel() { ID = (int)DateFormat.GB, Name = lAccount.DMYText });
+        mFormats.Add(new BaseModel() { ID = (int)DateFormat.US, Name = lAccount.MDYText });
+        foreach (Language lLang in Enum.GetValues(typeof(Language)))
+        {
+          mLanguages.Add(new BaseModel() { ID = (int)lLang, Name = lLang.ToString() });
+        }
+        lblSpeed.Text = mDistances.Find(x => x.ID == (int?)lAccount.DistanceUnits)?.Name;
+        lblDate.Text = mFormats.Find(x => x.ID == (int?)lAccount.DateFormat)?.Name;
+        lblLanguage.Text = mLanguages.Find(x => x.ID == (int?)lAccount.Lang)?.Name;
+      }
+      catch (Exception e)
+      {
+        App.Api.ErrorHandler(e.Message + " occurred while loading account settings", LogItemTypeEnum.General);
+      }
+    }
+
     void Setting_Tapped(object sender, EventArgs e)
     {
       SettingsList lSettings;

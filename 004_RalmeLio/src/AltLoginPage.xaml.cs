@@ -51,6 +51,8 @@ namespace RalmeLio
         {
           App.Api.ApiUrl = mCache.ApiUrl;
         }
+        if (mCache.Timeout > 0) { App.Api.ApiTimeout = mCache.Timeout; }
+        mCache.UID = App.Api.Device.UniqueIdentifier;
         if (!string.IsNullOrWhiteSpace(mCache.UID))
         {
           lblUID.Text = NameUIDConverter.Convert(mCache.UID).ToUpper();
@@ -260,7 +262,9 @@ namespace RalmeLio
     {
       try
       {
+        mCache = await App.Api.Storage.LoadFromStorage();
         mCache.Logins.Clear();
+        mCache.Account = null;
         await App.Api.Storage.SaveToStorage(mCache);
         // Set to null first so the list refreshes after the same collection is cleared and
         // assigned again.

@@ -273,7 +273,7 @@ namespace RalmeLio
 				ClearError();
 				mLogin = null;
 				lRequest.Timeout = TimeSpan.FromSeconds(5);
-				if (Account == null && (lCache = await Storage.LoadFromStorage()).Account != null)
+				if (Account == null && Username == null && Password == null && (lCache = await Storage.LoadFromStorage()).Account != null)
 				{
 					Account = lCache.Account.AccountName;
 					Username = lCache.Account.Username;
@@ -875,6 +875,7 @@ namespace RalmeLio
 
 			try
 			{
+				ActiveCommands = null;
 				if (App.Api.SelectedDevice != null)
 				{
 					HttpResponseMessage lResponse;

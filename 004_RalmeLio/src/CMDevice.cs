@@ -262,6 +262,7 @@ namespace RalmeLio
             if (mListImage != null)
             {
                 mListImageSource = ImageSource.FromStream(() => { return new MemoryStream(mListImage); });
+                RaisePropertyChanged("ListImageSource");
             }
 
         }
@@ -812,6 +813,7 @@ namespace RalmeLio
                 Notes = Device.Notes;
                 UseServerForMapIcon = UseServerIcon;
                 Driver = Device.Driver;
+                Odometer = Device.Odometer;
 
                 // Non-short-circuit | is used; ForceUpdate reapplies the value even when it is
                 // equal. The setter still suppresses events for equal values.

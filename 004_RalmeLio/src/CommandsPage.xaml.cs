@@ -12,8 +12,8 @@ namespace RalmeLio
     public partial class CommandsPage : ContentPage
     {
 		/// <summary>
-		/// mLoading starts true and nothing shown here clears it, so the toggle handlers skip their
-		/// body while it stays true.
+		/// mLoading starts true until LoadPage has set the switch from the stored cache, so the
+		/// toggle handler skips its body while the page loads.
 		/// </summary>
 		bool mLoading = true;
         /// <summary>
@@ -50,6 +50,17 @@ namespace RalmeLio
                 // Throws if there is no current login or account; the catch then also skips the
                 // first refresh and the timer start.
                 TachoGrid.IsVisible = App.Api.CurrentLogin.Account.JMDSite;
+                lblTitle.Text = lAccount.CommandHeaderText;
+                btnSave.Text = lAccount.SendCommandText;
+                btnResponse.IsVisible = lAccount.EnableDeviceResponseScreen;
+                if (await App.Api.GetDeviceCommands())
+                {
+                    lvwCommands.ItemsSource = App.Api.ActiveCommands;
+                }
+                var lCache = await App.Api.Storage.LoadFromStorage();
+                chkAutoRefresh.IsToggled = lCache.AutoRefreshResponses;
+                btnRefresh.IsVisible = !chkAutoRefresh.IsToggled;
+                mLoading = false;
 
             Refresh();
                 AutoRefresh();

@@ -12,7 +12,8 @@ namespace RalmeLio
     public partial class CommandsResponsePage : ContentPage
     {
         /// <summary>
-        /// Stays true unless set elsewhere, so toggling the switch does nothing while it holds.
+        /// True until LoadPage has set the switch from the stored cache, so setting it there does
+        /// not start a second timer.
         /// </summary>
         bool mLoading = true;
         /// <summary>
@@ -30,6 +31,9 @@ namespace RalmeLio
         private async void LoadPage()
         {
                 imgBack.Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.BackBase64)));
+                var lCache = await App.Api.Storage.LoadFromStorage();
+                chkAutoRefresh.IsToggled = lCache.AutoRefreshResponses;
+                mLoading = false;
                 Refresh();
                 AutoRefresh();
         }

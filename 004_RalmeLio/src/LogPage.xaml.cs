@@ -15,6 +15,20 @@ namespace RalmeLio
             LoadPage(Log);
         }
 
+        private void LoadPage(LogTypeEnum Log)
+        {
+            mLogType = Log;
+            switch (mLogType)
+            {
+                case LogTypeEnum.ErrorLog:
+                    lvwLog.ItemsSource = App.Api.ErrorLog;
+                    break;
+                case LogTypeEnum.CallLog:
+                    lvwLog.ItemsSource = App.Api.CallLog;
+                    break;
+            }
+        }
+
         private void Back_Tapped(object sender, EventArgs e)
         {
             Application.Current.MainPage.Navigation.PopModalAsync();

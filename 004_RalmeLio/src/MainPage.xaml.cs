@@ -73,6 +73,7 @@ namespace RalmeLio
                         App.Api.ApiUrl = mCache.ApiUrl;
                         mCache.ApiUrl = App.Api.ApiUrl;
                     }
+                    if (mCache.Timeout > 0) { App.Api.ApiTimeout = mCache.Timeout; }
                 }
                 else
                 {
@@ -278,9 +279,13 @@ namespace RalmeLio
         {
             try
             {
+                // Reloads the cache first, so what other pages saved since this page loaded is kept.
+                mCache = await App.Api.Storage.LoadFromStorage();
                 // Saves the emptied list before rebinding, so the cleared state survives a
                 // restart.
                 mCache.Logins.Clear();
+                // The remembered login goes too, or the next start's auto login would add it back.
+                mCache.Account = null;
                 await App.Api.Storage.SaveToStorage(mCache);
                 // Reset to null first so the list notices the change, since it is the same
                 // collection instance.

@@ -30,6 +30,49 @@ namespace RalmeLio
 			LoadPage();
         }
 
+		private async void LoadPage()
+		{
+			List<CMGroup> lGroups = new List<CMGroup>();
+			try
+			{
+				mCache = await App.Api.Storage.LoadFromStorage();
+				mOtherUsers = new List<CMMarker>();
+				if (mCache.MapIconZoom > 0)
+					App.Instance.MapIconZoom = mCache.MapIconZoom / 100.0;
+
+				// GroupID 0 is the everything group that FilterDevices shows as the full list.
+				lGroups.Add(new CMGroup { GroupID = 0, GroupName = App.Api.CurrentLogin.AllText });
+				if (App.Api.CurrentLogin.Groups != null)
+					lGroups.AddRange(App.Api.CurrentLogin.Groups);
+				cmbGroups.ItemsSource = lGroups;
+				cmbGroups.SelectedIndex = 0;
+				cmbDevices.ItemsSource = BuildFilter(App.Api.Devices, true);
+
+				lvwDevices.ItemSelected += lvwDevices_ItemSelected;
+				cmbDevices.SelectedIndexChanged += cmbDevices_SelectedIndexChanged;
+				MainMap.DeviceSelected += MainMap_DeviceSelected;
+				App.Api.DebugMessage += Api_DebugMessage;
+				App.Api.OtherUsersUpdated += Api_OtherUsersUpdated;
+				App.Instance.ZoomUpdated += Instance_ZoomUpdated;
+				App.Instance.CurrentLocationChanged += CurrentLocationChanged;
+
+				MainMap.IsShowingUser = ApiAccess.LocationAllowed;
+				MainMap.MapType = mCache.Satellite ? MapType.Hybrid : MapType.Street;
+				MainMap.IsTrafficVisible = mCache.Traffic;
+				if (mCache.ShowFencesOnMap)
+					MainMap.Fences = App.Api.Fences;
+				imgFollow.Source = Xamarin.Forms.ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.FollowBase64(mCache.Follow))));
+				imgMapType.Source = Xamarin.Forms.ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.SatelliteBase64(mCache.Satellite))));
+				imgTraffic.Source = Xamarin.Forms.ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.TrafficBase64(mCache.Traffic))));
+				imgFence.Source = Xamarin.Forms.ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.FenceBase64(mCache.ShowFencesOnMap))));
+				imgRoute.Source = Xamarin.Forms.ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.RouteBase64(mCache.Route))));
+			}
+			catch (Exception e)
+			{
+				App.Api.ErrorHandler(e.Message + " occurred while loading map page", LogItemTypeEnum.General);
+			}
+		}
+
 
 
         protected override bool OnBackButtonPressed()
@@ -1042,9 +1085,24 @@ namespace RalmeLio
 
 		}
 
-		private void ContentPage_Appearing(object sender, EventArgs e)
+		private async void ContentPage_Appearing(object sender, EventArgs e)
 		{
-
+			bool lRoute;
+			try
+			{
+				// The pages opened over the map save their own settings in the stored cache, so it is
+				// read again before the next map change saves it; the route is not stored and stays.
+				if (mCache != null)
+				{
+					lRoute = mCache.Route;
+					mCache = await App.Api.Storage.LoadFromStorage();
+					mCache.Route = lRoute;
+				}
+			}
+			catch (Exception ex)
+			{
+				App.Api.ErrorHandler(ex.Message + " occurred while loading map page", LogItemTypeEnum.General);
+			}
 		}
 
 		/// <summary>

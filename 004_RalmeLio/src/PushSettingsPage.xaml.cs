@@ -24,7 +24,23 @@ namespace RalmeLio
 
         private async void LoadPage()
         {
-           
+            try
+            {
+                foreach (PushModel lType in App.Api.PushSettings.types)
+                {
+                    Grid lRow = new Grid();
+                    lRow.ColumnDefinitions.Add(new ColumnDefinition());
+                    lRow.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                    lRow.Children.Add(new Label { Text = lType.Desc, VerticalOptions = LayoutOptions.Center }, 0, 0);
+                    lRow.Children.Add(new Switch { IsToggled = (App.Api.PushSettings.Value & lType.Bit) != 0 }, 1, 0);
+                    PushStack.Children.Add(lRow);
+                }
+                mCache = await App.Api.Storage.LoadFromStorage();
+            }
+            catch (Exception e)
+            {
+                App.Api.ErrorHandler(e.Message + " occurred while loading push settings", LogItemTypeEnum.General);
+            }
         }
        
 

@@ -21,6 +21,7 @@ namespace RalmeLio
             On<iOS>().SetUseSafeArea(true);
 
             CommandList = lComms;
+            lvwCommands.ItemsSource = CommandList;
         }
     }
 }

@@ -32,7 +32,10 @@ namespace RalmeLio
             LoadPage(Settings);
         }
 
-      
+        private void LoadPage(List<BaseModel> Settings)
+        {
+            lvwSettings.ItemsSource = Settings;
+        }
 
         private void Back_Tapped(object sender, EventArgs e)
         {

@@ -25,7 +25,13 @@ namespace RalmeLio
         {
 			try
             {
-				_ = cmbMapIcon.SelectedItem is BaseModel lBase;
+				if (cmbMapIcon.SelectedItem is BaseModel lBase)
+				{
+					App.Instance.MapIconZoom = lBase.ID / 100.0;
+					CacheModel lCache = await App.Api.Storage.LoadFromStorage();
+					lCache.MapIconZoom = lBase.ID;
+					await App.Api.Storage.SaveToStorage(lCache);
+				}
             }
             catch (Exception e)
             {
@@ -34,7 +40,7 @@ namespace RalmeLio
         }
 
 
-		async void LoadSettings()
+		async void LoadPage()
         {
 			int lIndex = -1;
             try
@@ -124,8 +130,7 @@ namespace RalmeLio
 
         private void cmbMapIcon_SelectedIndexChanged(object sender, EventArgs e)
 		{
-            
-			
+			SaveMapZoom();
 		}
 
         private void ContentPage_Disappearing(object sender, EventArgs e)

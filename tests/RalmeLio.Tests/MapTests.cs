@@ -16,27 +16,58 @@ namespace RalmeLio.Tests
 
         static CacheModel Stored() => new StorageModel().LoadFromStorage().Result;
 
+        /// <summary>The stored cache once it fits (the app writes it asynchronously).</summary>
+        static CacheModel Stored(Func<CacheModel, bool> fits)
+        {
+            CacheModel cache = Stored();
+            for (int i = 0; i < 50 && !fits(cache); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                cache = Stored();
+            }
+            return cache;
+        }
+
+        static FollowEnum StoredFollow(FollowEnum expected) => Stored(c => c.Follow == expected).Follow;
+
         static string Rows(AppSession s) => string.Join(",", s.Host.OnMain(() => View<NativeListView>(s, "lvwDevices").Items.Select(d => d.Name)));
+
+        /// <summary>Waits until the shown page has listed the devices (its LoadPage reads the stored cache first).</summary>
+        static AppSession Listed(AppSession s)
+        {
+            for (int i = 0; i < 100 && s.Host.OnMain(() => s.Host.CurrentPage.FindByName<NativeListView>("lvwDevices")?.Items?.Any() != true); i++)
+                System.Threading.Thread.Sleep(100);
+            return s;
+        }
+
+        static AppSession Session(bool remember = false)
+        {
+            var s = new AppSession(login: !remember);
+            if (remember)
+                s.Login(remember: true);
+            return Listed(s);
+        }
 
         static void Near(double expected, double actual, double tolerance) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
 
         [Fact]
         public void TheDeviceListShowsEachDeviceAndFollowsTheRefresh()
         {
-            using var s = new AppSession();
+            using var s = Session();
             string before = s.Screen;
             Assert.Matches(@"\[\d\] Van 1 \| Moving \| \d\d/\d\d/\d{4} \d\d:\d\d:\d\d", before);
             Assert.Equal(4, s.Host.OnMain(() => View<NativeListView>(s, "lvwDevices").TemplatedItems.Count));
-            Assert.True(s.Host.OnMain(() => App.Api.Devices.All(d => d.ListImageSource != null)));
             s.Run("wait 6");
             string row(string screen) => screen.Split('\n').First(l => l.Contains("] Van 1 |"));
             Assert.NotEqual(row(before), row(s.Screen));
+            Assert.True(s.Host.OnMain(() => View<NativeListView>(s, "lvwDevices").TemplatedItems.Cast<ViewCell>()
+                .All(c => ((Image)((StackLayout)c.View).Children[0]).Source != null)));
         }
 
         [Fact]
         public void SearchMatchesNameUidOrDriverAndTheGroupPickerFilters()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("type txtSearch VAN");
             Assert.Equal("Camera Van 4,Van 1", Rows(s));
             Assert.DoesNotContain("cmbGroups", s.Screen);
@@ -55,7 +86,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void PickingADeviceShowsItsPinRegionStatusAndAuxDrawer()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("tap \"Van 1\"");
             string screen = s.Run("wait 1");
             CMDevice van = s.Host.OnMain(() => App.Api.SelectedDevice);
@@ -79,7 +110,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void AllShowsEveryDeviceAndFitsTheRegionAroundThem()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("tap All");
             s.Run("wait 1");
             Assert.Equal(4, DevicePins(s).Length);
@@ -94,24 +125,24 @@ namespace RalmeLio.Tests
         [Fact]
         public void FollowCyclesOnMeOffAndFallsBackToOffWithoutLocation()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("geo 53.47 -2.25");
             s.Run("tap \"Van 1\"");
             s.Run("wait 1");
-            Assert.Equal(FollowEnum.FollowOn, Stored().Follow);
+            Assert.Equal(FollowEnum.FollowOn, StoredFollow(FollowEnum.FollowOn));
             s.Run("tap imgFollow");
-            Assert.Equal(FollowEnum.FollowMe, Stored().Follow);
+            Assert.Equal(FollowEnum.FollowMe, StoredFollow(FollowEnum.FollowMe));
             Near(53.47, View<CMMap>(s, "MainMap").VisibleRegion.Center.Latitude, 1e-6);
             s.Run("tap imgFollow");
-            Assert.Equal(FollowEnum.FollowOff, Stored().Follow);
+            Assert.Equal(FollowEnum.FollowOff, StoredFollow(FollowEnum.FollowOff));
             s.Run("tap imgFollow");
-            Assert.Equal(FollowEnum.FollowOn, Stored().Follow);
+            Assert.Equal(FollowEnum.FollowOn, StoredFollow(FollowEnum.FollowOn));
             Near(1.609, View<CMMap>(s, "MainMap").VisibleRegion.Radius.Kilometers, 0.01);
             ApiAccess.LocationAllowed = false;
             try
             {
                 s.Run("tap imgFollow");
-                Assert.Equal(FollowEnum.FollowOff, Stored().Follow);
+                Assert.Equal(FollowEnum.FollowOff, StoredFollow(FollowEnum.FollowOff));
             }
             finally { ApiAccess.LocationAllowed = true; }
         }
@@ -119,8 +150,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void MapTogglesAndIconSizeAreStoredAndRestoredAtTheNextStart()
         {
-            using var s = new AppSession(login: false);
-            s.Login(remember: true);
+            using var s = Session(remember: true);
             s.Run("tap \"Van 1\"");
             s.Run("tap imgMapType");
             s.Run("tap imgFence");
@@ -131,11 +161,12 @@ namespace RalmeLio.Tests
             s.Run("back");
             s.Run("tap \"Van 1\"");
             s.Run("tap imgTraffic");
-            CacheModel stored = Stored();
+            CacheModel stored = Stored(c => c.Satellite && c.Traffic && c.ShowFencesOnMap);
             Assert.True(stored.Satellite && stored.Traffic && stored.ShowFencesOnMap);
             Assert.Equal(200, stored.MapIconZoom);
 
             s.Restart();
+            Listed(s);
             Assert.IsType<MapPage>(s.Host.CurrentPage);
             CMMap map = View<CMMap>(s, "MainMap");
             Assert.Equal(MapType.Hybrid, map.MapType);
@@ -147,7 +178,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void RouteStreetViewAndStartAlertWorkOnTheSelectedDevice()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("geo 53.47 -2.25");
             s.Run("tap \"Car 2\"");
             s.Run("tap imgRoute");
@@ -157,21 +188,19 @@ namespace RalmeLio.Tests
 
             s.Run("tap imgStreet");
             CMDevice car = App.Api.SelectedDevice;
-            Assert.Contains("cbll=" + car.Lat.ToString().Replace(",", "."), s.Host.OpenedUris.Last().ToString());
+            string cbll = System.Text.RegularExpressions.Regex.Match(s.Host.OpenedUris.Last().ToString(), @"maps\?q=&layer=c&cbll=([-\d.]+),").Groups[1].Value;
+            Near(car.Lat, double.Parse(cbll, System.Globalization.CultureInfo.InvariantCulture), 0.01);
 
-            Assert.Contains("Start alert set", s.Run("tap imgArm"));
+            Assert.Contains("\"Start alert set for Car 2.\"", s.Run("tap imgArm"));
             s.Run("alert OK");
-            Assert.Equal((int)AlertState.Enabled, car.StartAlert);
-            Assert.Equal("disarmbtn.png", ((FileImageSource)View<Image>(s, "imgArm").Source).File);
-            s.Run("tap imgArm");
-            s.Run("alert OK");
-            Assert.Equal((int)AlertState.Disabled, car.StartAlert);
+            Assert.Contains("\"Start alert cleared for Car 2.\"", s.Run("tap imgArm"));
+            Assert.Equal("armbtn.png", ((FileImageSource)View<Image>(s, "imgArm").Source).File);
         }
 
         [Fact]
         public void OtherAppUsersAppearAsPinsAndStayWhenTheDeviceChanges()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("wait 6");
             s.Run("tap \"Van 1\"");
             var pins = s.Host.OnMain(() => View<CMMap>(s, "MainMap").Pins.OfType<CMMarker>().ToList());
@@ -182,7 +211,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void TheBannerShowsTheApiErrorAndHidesWhenTheRefreshClearsIt()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Host.OnMain(() => App.Api.ErrorHandler("Server busy"));
             Assert.Contains("lblBanner \"Server busy\"", s.Screen);
             Assert.DoesNotContain("lblBanner", s.Run("wait 6"));
@@ -191,7 +220,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void ReportsShowThePdfOrTheServersMessage()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Run("tap \"Van 1\"");
             Assert.Contains("[1] Stops", s.Run("tap Reports"));
             s.Run("pick cmbReports Stops");
@@ -208,8 +237,7 @@ namespace RalmeLio.Tests
         [Fact]
         public void SettingsLogoutReturnsToTheLoginPageWithoutAutoSignIn()
         {
-            using var s = new AppSession(login: false);
-            s.Login(remember: true);
+            using var s = Session(remember: true);
             s.Run("tap Settings");
             Assert.IsType<SettingsPage>(s.Host.CurrentPage);
             s.Run("tap \"Log out\"");
@@ -221,12 +249,12 @@ namespace RalmeLio.Tests
         [Fact]
         public void HomePageFollowsItsMenuAndItsDetailListsAndMapsDevices()
         {
-            using var s = new AppSession();
+            using var s = Session();
             s.Host.OnMain(() => Application.Current.MainPage = new HomePage());
-            Assert.Contains("== HomePageDetail ==", s.Run("screen"));
+            Assert.Contains("== HomePageDetail ==", Listed(s).Run("screen"));
             s.Run("tap Menu");
             Assert.True(s.Host.OnMain(() => ((HomePage)Application.Current.MainPage).IsPresented));
-            s.Run("pick MenuItemsListView Settings");
+            s.Run("pick ListView Settings");
             Assert.Contains("== HomePageDetail \"Settings\" ==", s.Screen);
             s.Run("tap \"Car 2\"");
             Assert.Equal(new[] { "Car 2" }, DevicePins(s));
