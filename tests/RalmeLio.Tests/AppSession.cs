@@ -57,6 +57,7 @@ namespace RalmeLio.Tests
 
         public void Dispose()
         {
+            Host.OnMain(() => App.Api.Logout());
             Server.StopAsync().Wait();
             try { Directory.Delete(StorageFolder, true); } catch (IOException) { }
         }
