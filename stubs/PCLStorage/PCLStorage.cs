@@ -119,9 +119,13 @@ namespace PCLStorage
 
         public string Path { get; }
 
-        public Task<string> ReadAllTextAsync() => File.ReadAllTextAsync(Path);
+        public Task<string> ReadAllTextAsync() => Task.FromResult(File.ReadAllText(Path));
 
-        public Task WriteAllTextAsync(string contents) => File.WriteAllTextAsync(Path, contents);
+        public Task WriteAllTextAsync(string contents)
+        {
+            File.WriteAllText(Path, contents);
+            return Task.CompletedTask;
+        }
 
         public Task DeleteAsync()
         {

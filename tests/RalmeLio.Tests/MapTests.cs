@@ -158,7 +158,9 @@ namespace RalmeLio.Tests
             s.Run("back");
             s.Run("tap Settings");
             s.Run("pick cmbMapIcon 200%");
+            Stored(c => c.MapIconZoom == 200);
             s.Run("back");
+            s.Run("wait 1");
             s.Run("tap \"Van 1\"");
             s.Run("tap imgTraffic");
             CacheModel stored = Stored(c => c.Satellite && c.Traffic && c.ShowFencesOnMap);
@@ -214,7 +216,11 @@ namespace RalmeLio.Tests
             using var s = Session();
             s.Host.OnMain(() => App.Api.ErrorHandler("Server busy"));
             Assert.Contains("lblBanner \"Server busy\"", s.Screen);
-            Assert.DoesNotContain("lblBanner", s.Run("wait 6"));
+            Label banner = View<Label>(s, "lblBanner");
+            for (int i = 0; i < 100 && s.Host.OnMain(() => banner.IsVisible); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.False(s.Host.OnMain(() => banner.IsVisible));
+            Assert.Equal("", s.Host.OnMain(() => banner.Text));
         }
 
         [Fact]
