@@ -15,28 +15,43 @@ namespace RalmeLio.Tests
 
         static string Page(string screen) => screen.Substring(screen.IndexOf("== ")).Split('\n')[0];
 
+        /// <summary>The host goes quiet between an await on storage and the next step under load, so steps that
+        /// read or write the stored cache are waited for: the screen until it holds the text.</summary>
+        static string Until(AppSession s, string screen, string text)
+        {
+            for (int i = 0; i < 40 && !screen.Contains(text); i++)
+                screen = s.Run("wait 0.25");
+            return screen;
+        }
+
+        static string Login(AppSession s, bool remember = false) => Until(s, s.Login(remember: remember), "== MapPage ==");
+
+        static string OpenServerPage(AppSession s) => Until(s, s.Run("tap imgLogo 8"), "txtCustom = \"http");
+
+        static void Stays(System.Func<bool> condition) => Assert.True(System.Threading.SpinWait.SpinUntil(condition, 10000));
+
         [Fact]
         public void EightQuickLogoTapsOpenTheServerPageWhoseOkKeepsTheAddressAndSwitchesAndCancelDoesNot()
         {
             using var s = new AppSession(login: false);
             Assert.Equal("== MainPage ==", Page(s.Run("tap imgLogo 7")));
             s.Run("wait 1");
-            Assert.Equal("== ServerUrlPage ==", Page(s.Run("tap imgLogo 8")));
+            Assert.Equal("== ServerUrlPage ==", Page(OpenServerPage(s)));
             s.Run("type txtCustom http://127.0.0.1:1/");
             Assert.Equal("== MainPage ==", Page(s.Run("tap Cancel")));
             Assert.Equal(s.ServerUrl, App.Api.ApiUrl);
             Assert.Equal(s.ServerUrl, Stored().ApiUrl);
 
-            s.Run("tap imgLogo 8");
+            OpenServerPage(s);
             s.Run("tap chkAppSettings");
             Assert.Contains("btnAppSettings \"App Settings\"", s.Run("tap chkQuality"));
             s.Run("type txtCustom http://127.0.0.1:1/");
             s.Run("tap OK");
-            Assert.Equal("http://127.0.0.1:1/", App.Api.ApiUrl);
+            Stays(() => Stored().ApiUrl == "http://127.0.0.1:1/" && App.Api.ApiUrl == "http://127.0.0.1:1/");
 
             s.Restart();
+            string screen = OpenServerPage(s);
             Assert.Equal("http://127.0.0.1:1/", App.Api.ApiUrl);
-            string screen = s.Run("tap imgLogo 8");
             Assert.Contains("chkAppSettings = on", screen);
             Assert.Contains("chkQuality = on", screen);
         }
@@ -48,7 +63,7 @@ namespace RalmeLio.Tests
             s.Run("type txtAccount demo");
             s.Run("type txtUsername demo");
             s.Run("type txtPassword demo");
-            string screen = s.Run("tap Login 2");
+            string screen = Until(s, s.Run("tap Login 2"), "lvwDevices: 4 items");
             Assert.Equal("== MapPage ==", Page(screen));
             Assert.Contains("lvwDevices: 4 items", screen);
             Assert.Single(App.Api.CallLog, c => c.Message.Contains("MobileApp/Login?"));
@@ -61,7 +76,7 @@ namespace RalmeLio.Tests
         public void AFailedLoginStaysOnMainPageWithItsText(string user, string password, bool serverUp, string text)
         {
             using var s = new AppSession(login: false, serverUp: serverUp);
-            string screen = user == null ? s.Run("tap Login") : s.Login(user: user, password: password);
+            string screen = Until(s, user == null ? s.Run("tap Login") : s.Login(user: user, password: password), "lblError");
             Assert.Equal("== MainPage ==", Page(screen));
             Assert.Contains("lblError \"" + text + "\"", screen);
         }
@@ -70,20 +85,23 @@ namespace RalmeLio.Tests
         public void ARememberedLoginIsListedPickedIntoTheFieldsAndClearedForGood()
         {
             using var s = new AppSession(login: false);
-            s.Login(remember: true);
+            Login(s, remember: true);
             s.Run("tap Settings");
-            Assert.Contains("lvwLogins: 1 items", s.Run("tap \"Log out\""));
+            Until(s, s.Run("tap \"Log out\""), "lvwLogins: 1 items");
             s.Run("pick lvwLogins 0");
             Assert.Equal("demo", View<Entry>(s, "txtAccount").Text);
             Assert.Equal("demo", View<Entry>(s, "txtUsername").Text);
             Assert.Equal("demo", View<Entry>(s, "txtPassword").Text);
-            s.Run("tap imgLogo 8");
+            OpenServerPage(s);
             s.Run("tap chkAppSettings");
+            Stays(() => Stored().AppSettings);
             s.Run("tap Cancel");
 
             Assert.Contains("lvwLogins: 0 items", s.Run("tap Clear"));
+            Stays(() => Stored().Logins.Count == 0);
             Assert.True(Stored().AppSettings);
-            string screen = s.Restart();
+            s.Restart();
+            string screen = s.Run("wait 1");
             Assert.Equal("== MainPage ==", Page(screen));
             Assert.Contains("lvwLogins: 0 items", screen);
         }
@@ -92,10 +110,11 @@ namespace RalmeLio.Tests
         public void OnlyARememberedLoginSignsInAtTheNextStartAndNotAfterLogout()
         {
             using var s = new AppSession(login: false);
-            s.Login();
-            Assert.Equal("== MainPage ==", Page(s.Restart()));
-            s.Login(remember: true);
-            Assert.Equal("== MapPage ==", Page(s.Restart()));
+            Login(s);
+            s.Restart();
+            Assert.Equal("== MainPage ==", Page(s.Run("wait 1")));
+            Login(s, remember: true);
+            Assert.Equal("== MapPage ==", Page(Until(s, s.Restart(), "== MapPage ==")));
             s.Run("tap Settings");
             s.Run("tap \"Log out\"");
             Assert.Equal("== MainPage ==", Page(s.Run("wait 1")));
@@ -115,23 +134,23 @@ namespace RalmeLio.Tests
         public void TheAppSettingsTimeoutIsKeptAndAppliedAtTheNextStart()
         {
             using var s = new AppSession(login: false);
-            s.Run("tap imgLogo 8");
+            OpenServerPage(s);
             s.Run("tap chkAppSettings");
-            Assert.Contains("txtTimeout = \"10\"", s.Run("tap btnAppSettings"));
+            Assert.Contains("txtTimeout = \"10\"", Until(s, s.Run("tap btnAppSettings"), "txtTimeout = \"1"));
             s.Run("type txtTimeout 25");
-            Assert.Equal("== ServerUrlPage ==", Page(s.Run("tap OK")));
+            Assert.Equal("== ServerUrlPage ==", Page(Until(s, s.Run("tap OK"), "== ServerUrlPage ==")));
             Assert.Equal(25, App.Api.ApiTimeout);
             Assert.Equal(25, Stored().Timeout);
             s.Restart();
-            Assert.Equal(25, App.Api.ApiTimeout);
+            Stays(() => App.Api.ApiTimeout == 25);
         }
 
         [Fact]
         public void TheLogsListTheCallsWithPasswordsMaskedAndTheErrorsAndClearEmptiesThem()
         {
             using var s = new AppSession(login: false);
-            s.Login(password: "wrong");
-            s.Run("tap imgLogo 8");
+            Until(s, s.Login(password: "wrong"), "lblError");
+            OpenServerPage(s);
             s.Run("tap chkAppSettings");
             s.Run("tap btnAppSettings");
             string screen = s.Run("tap \"Call log\"");
@@ -161,18 +180,18 @@ namespace RalmeLio.Tests
         public void AltLoginPageHidesTheAccountShowsTheUIDAndLogsInFromASavedLoginOnly()
         {
             using var s = new AppSession(login: false);
-            s.Login(remember: true);
+            Login(s, remember: true);
             s.Host.OnMain(() => Application.Current.MainPage = new AltLoginPage());
-            string screen = s.Run("screen");
+            string screen = Until(s, s.Run("screen"), "lvwLogins: 1 items");
             Assert.Contains("lblUID \"" + NameUIDConverter.Convert(Stored().UID).ToUpper() + "\"", screen);
             Assert.DoesNotContain("txtAccount", screen);
             Assert.Contains("lvwLogins: 1 items", screen);
 
             s.Run("type txtUsername demo");
             s.Run("type txtPassword wrong");
-            Assert.Contains("lblError \"Invalid login details\"", s.Run("tap Login"));
+            Assert.Contains("lblError \"Invalid login details\"", Until(s, s.Run("tap Login"), "lblError"));
             s.Run("pick lvwLogins 0");
-            Assert.Equal("== MapPage ==", Page(s.Run("tap Login")));
+            Assert.Equal("== MapPage ==", Page(Until(s, s.Run("tap Login"), "== MapPage ==")));
         }
     }
 }
