@@ -44,7 +44,14 @@ namespace RalmeLio.Tests
             Run("type txtPassword " + password);
             if (remember)
                 Run("tap chkLogin");
-            return Run("tap Login");
+            string screen = Run("tap Login");
+            // On a busy machine the host can find the app idle between the login's calls: wait for their end.
+            for (int i = 0; i < 50 && screen.Contains("== MainPage ==") && !screen.Contains("lblError"); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                screen = Host.Screen();
+            }
+            return screen;
         }
 
         /// <summary>Starts the app again on the same storage, as a phone does after the app was closed.</summary>
