@@ -68,6 +68,11 @@ namespace Android.OS
 		/// <summary>Stand-in: how long ago the last message finished (zero while one waits or runs).</summary>
 		public TimeSpan IdleFor => IsIdle ? Stopwatch.GetElapsedTime(Interlocked.Read(ref _lastActive)) : TimeSpan.Zero;
 
+		/// <summary>Stand-in: the async void calls begun on this thread that have not ended yet.</summary>
+		public int Operations => Volatile.Read(ref _operations);
+
+		internal int _operations;
+
 		internal void Enqueue(Action message)
 		{
 			Interlocked.Increment(ref _pending);
@@ -125,6 +130,10 @@ namespace Android.OS
 			done.Wait();
 			if (error != null) throw error;
 		}
+
+		public override void OperationStarted() => Interlocked.Increment(ref _looper.Queue._operations);
+
+		public override void OperationCompleted() => Interlocked.Decrement(ref _looper.Queue._operations);
 
 		public override SynchronizationContext CreateCopy() => this;
 	}

@@ -30,6 +30,8 @@ namespace Xamarin.Forms
 			Device.SetIdiom(TargetIdiom.Phone);
 			DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
 			Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+			// A new start leaves behind what an earlier app in this process still waited for.
+			Looper.MainLooper.Queue._operations = 0;
 		}
 
 		sealed class AndroidPlatformServices : IPlatformServices

@@ -113,7 +113,8 @@ namespace Launcher
 			var queue = Looper.MainLooper.Queue;
 			while (clock.Elapsed < Timeout)
 			{
-				if (queue.IsIdle && queue.IdleFor >= Quiet && HttpWatch.QuietFor(Quiet))
+				// An async handler still running keeps the app busy, unless it waits for the person's answer.
+				if (queue.IsIdle && queue.IdleFor >= Quiet && HttpWatch.QuietFor(Quiet) && (queue.Operations <= 0 || Activity?.Alerts.Count > 0 || Activity?.Dialogs.Count > 0))
 					return;
 				Thread.Sleep(20);
 			}

@@ -30,11 +30,9 @@ namespace Xamarin.Forms.Maps
 
         public double Meters { get; }
         public double Kilometers => Meters / 1000.0;
-        public double Miles => Meters / MetersPerMile;
 
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000.0);
-        public static Distance FromMeters(double meters) => new Distance(meters);
     }
 
     public sealed class MapSpan
