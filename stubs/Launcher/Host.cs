@@ -276,6 +276,9 @@ namespace Launcher
 					return null;
 				}
 			}
+			// A switch with no name of its own is tapped through the label beside it.
+			if (element is Label && element.Parent is Layout<View> beside && beside.Children.OfType<Switch>().Count() == 1)
+				return TapOnce(beside.Children.OfType<Switch>().Single());
 			if (element is Picker)
 				return "use: pick NAME ITEM";
 			if (element is InputView)

@@ -137,7 +137,7 @@ namespace RalmeLio.Tests
             s.Run("tap Settings");
             string screen = Shows(s, "tap \"Push Notifications\"", "Label \"Ignition on\"\n  Switch = on");
             Assert.Contains("Label \"Low battery\"\n  Switch = off", screen);
-            s.Host.OnMain(() => ((Grid)View<StackLayout>(s, "PushStack").Children[4]).Children.OfType<Switch>().Single().IsToggled = true);
+            s.Run("tap \"Low battery\"");
             Shows(s, "tap btnSave", "ALERT \"\" \"Settings Saved\"");
             s.Run("alert OK");
             Eventually(() => Stored().Push?.Value == 31);
