@@ -6,19 +6,16 @@ using System.Threading.Tasks;
 
 namespace PCLStorage
 {
-    public enum CreationCollisionOption { GenerateUniqueName, ReplaceExisting, FailIfExists, OpenIfExists }
+    public enum CreationCollisionOption { ReplaceExisting, OpenIfExists }
 
     public interface IFile
     {
-        string Path { get; }
         Task<string> ReadAllTextAsync();
         Task WriteAllTextAsync(string contents);
-        Task DeleteAsync();
     }
 
     public interface IFolder
     {
-        string Path { get; }
         Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option);
         Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option);
         Task<IFile> GetFileAsync(string name);
@@ -43,7 +40,7 @@ namespace PCLStorage
             {
                 string root = Environment.GetEnvironmentVariable("RALMELIO_STORAGE");
                 if (string.IsNullOrEmpty(root))
-                    root = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "RalmeLio");
+                    root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "RalmeLio");
                 Directory.CreateDirectory(root);
                 return new LocalFolder(root);
             }
@@ -52,46 +49,30 @@ namespace PCLStorage
 
     class LocalFolder : IFolder
     {
-        public LocalFolder(string path) { Path = path; }
+        readonly string mPath;
 
-        public string Path { get; }
+        public LocalFolder(string path) { mPath = path; }
 
         public Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option)
         {
-            string path = System.IO.Path.Combine(Path, desiredName);
-            if (Directory.Exists(path))
-            {
-                if (option == CreationCollisionOption.FailIfExists)
-                    throw new IOException("Folder already exists: " + path);
-                if (option == CreationCollisionOption.ReplaceExisting)
-                    Directory.Delete(path, true);
-                if (option == CreationCollisionOption.GenerateUniqueName)
-                    path = Unique(path, Directory.Exists);
-            }
+            string path = Path.Combine(mPath, desiredName);
+            if (option == CreationCollisionOption.ReplaceExisting && Directory.Exists(path))
+                Directory.Delete(path, true);
             Directory.CreateDirectory(path);
             return Task.FromResult<IFolder>(new LocalFolder(path));
         }
 
         public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
         {
-            string path = System.IO.Path.Combine(Path, desiredName);
-            if (File.Exists(path))
-            {
-                if (option == CreationCollisionOption.FailIfExists)
-                    throw new IOException("File already exists: " + path);
-                if (option == CreationCollisionOption.GenerateUniqueName)
-                    path = Unique(path, File.Exists);
-                else if (option == CreationCollisionOption.ReplaceExisting)
-                    File.WriteAllText(path, "");
-            }
-            if (!File.Exists(path))
+            string path = Path.Combine(mPath, desiredName);
+            if (option == CreationCollisionOption.ReplaceExisting || !File.Exists(path))
                 File.WriteAllText(path, "");
             return Task.FromResult<IFile>(new LocalFile(path));
         }
 
         public Task<IFile> GetFileAsync(string name)
         {
-            string path = System.IO.Path.Combine(Path, name);
+            string path = Path.Combine(mPath, name);
             if (!File.Exists(path))
                 throw new FileNotFoundException("File not found: " + path);
             return Task.FromResult<IFile>(new LocalFile(path));
@@ -99,37 +80,22 @@ namespace PCLStorage
 
         public Task DeleteAsync()
         {
-            Directory.Delete(Path, true);
+            Directory.Delete(mPath, true);
             return Task.CompletedTask;
-        }
-
-        static string Unique(string path, Func<string, bool> exists)
-        {
-            string dir = System.IO.Path.GetDirectoryName(path), name = System.IO.Path.GetFileNameWithoutExtension(path), ext = System.IO.Path.GetExtension(path);
-            int n = 2;
-            while (exists(System.IO.Path.Combine(dir, name + " (" + n + ")" + ext)))
-                n++;
-            return System.IO.Path.Combine(dir, name + " (" + n + ")" + ext);
         }
     }
 
     class LocalFile : IFile
     {
-        public LocalFile(string path) { Path = path; }
+        readonly string mPath;
 
-        public string Path { get; }
+        public LocalFile(string path) { mPath = path; }
 
-        public Task<string> ReadAllTextAsync() => Task.FromResult(File.ReadAllText(Path));
+        public Task<string> ReadAllTextAsync() => Task.FromResult(File.ReadAllText(mPath));
 
         public Task WriteAllTextAsync(string contents)
         {
-            File.WriteAllText(Path, contents);
-            return Task.CompletedTask;
-        }
-
-        public Task DeleteAsync()
-        {
-            File.Delete(Path);
+            File.WriteAllText(mPath, contents);
             return Task.CompletedTask;
         }
     }
