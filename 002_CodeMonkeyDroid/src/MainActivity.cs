@@ -104,7 +104,6 @@ namespace CodeMonkey.Droid
                     {
                       RalmeLio.ApiAccess.LocationAllowed = grantResults[i] == Android.Content.PM.Permission.Granted;
                       if (RalmeLio.ApiAccess.LocationAllowed) ((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 5000, 10, this);
-                      return;
                     }
                     else if (permissions[i] == Manifest.Permission.ReadPhoneState)
                     {

@@ -24,6 +24,8 @@ namespace RalmeLio
     {
       try
       {
+        // Only what this visit picks is saved.
+        App.Api.SelectedUnitSpeed = App.Api.SelectedDateFormat = App.Api.SelectedLanguage = null;
         var lAccount = App.Api.CurrentLogin;
         foreach (DisanceUnits lUnit in Enum.GetValues(typeof(DisanceUnits)))
         {

@@ -21,6 +21,8 @@ namespace RalmeLio
         /// to skip refreshes.
         /// </summary>
         bool mLoaded = true;
+        /// <summary>Set while the auto-refresh timer is running.</summary>
+        bool mTimerRunning;
 
         public CommandsPage()
         {
@@ -121,13 +123,13 @@ namespace RalmeLio
 	        }
 		}
 		/// <summary>
-		/// Each call starts a new timer, so toggling on repeatedly can leave several 5-second
-		/// timers running at once.
+		/// Starts the 5-second timer unless one is still running, so there is only ever one.
 		/// </summary>
 		private void AutoRefresh()
 		{
-			if(chkAutoRefresh.IsToggled == true)
+			if(chkAutoRefresh.IsToggled == true && !mTimerRunning)
 			{
+				mTimerRunning = true;
 				Xamarin.Forms.Device.StartTimer (TimeSpan.FromSeconds(5), () =>
 				{
 					if(mLoaded == true)
@@ -136,7 +138,8 @@ namespace RalmeLio
 					}
 				    // Returning false ends the timer; it stops once the page is gone or the switch
 				    // is off, and must be restarted by AutoRefresh.
-				    return(mLoaded == true && chkAutoRefresh.IsToggled == true);
+				    mTimerRunning = mLoaded == true && chkAutoRefresh.IsToggled == true;
+				    return mTimerRunning;
 				});
 			}
 		}
@@ -269,9 +272,9 @@ namespace RalmeLio
 
         private void ContentPage_Appearing(object sender, EventArgs e)
         {
-            // Lets a later timer tick resume refreshing, but a timer that already returned false
-            // is not restarted here.
+            // A timer that returned false while the page was away is started again.
             mLoaded = true;
+            AutoRefresh();
         }
 
         private void ContentPage_Disappearing(object sender, EventArgs e)

@@ -634,6 +634,19 @@ namespace RalmeLio
 				{
 					lRoute = await App.Api.GetRoute(App.Instance.CurrentLocation, new Coordinates(){Latitude = device.Lat, Longitude = device.Lon});
 				}
+				if (lRoute != null && lRoute.Count > 0)
+				{
+					// Center and Radius fit the route's bounds, the way SelectAll fits the pins.
+					double lMinLat = lRoute.Min(x => x.Latitude);
+					double lMaxLat = lRoute.Max(x => x.Latitude);
+					double lMinLon = lRoute.Min(x => x.Longitude);
+					double lMaxLon = lRoute.Max(x => x.Longitude);
+					double lLat = (lMinLat + lMaxLat) / 2.0;
+					double lLon = (lMinLon + lMaxLon) / 2.0;
+					MainMap.Radius = Math.Max(Math.Max(CMMap.GetDistance(lLat, lLon, lMinLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMinLat, lMaxLon)),
+						Math.Max(CMMap.GetDistance(lLat, lLon, lMaxLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMaxLat, lMaxLon))) * 1.2;
+					MainMap.Center = new Position(lLat, lLon);
+				}
 				MainMap.Route = lRoute;
 				imgRoute.Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.RouteBase64(mCache.Route))));
 			}
@@ -998,9 +1011,7 @@ namespace RalmeLio
 		{
 			try
 			{
-				// Markers are found by Label, which is the device name, so two devices with the
-				// same name update whichever pin comes first.
-				CMMarker lMarker = (CMMarker)MainMap.Pins.FirstOrDefault(x => x.Label == Device.Name);
+				CMMarker lMarker = MainMap.Pins.OfType<CMMarker>().FirstOrDefault(x => !x.IsUser && x.DBID == Device.dbID);
 				if (lMarker != null) 
 				{
 					lMarker.Image = Device.MapImage;
@@ -1016,7 +1027,7 @@ namespace RalmeLio
 		{
 			try
 			{
-				CMMarker lMarker = (CMMarker)MainMap.Pins.FirstOrDefault(x => x.Label == Device.Name);
+				CMMarker lMarker = MainMap.Pins.OfType<CMMarker>().FirstOrDefault(x => !x.IsUser && x.DBID == Device.dbID);
 				if (lMarker != null) 
 				{
 					lMarker.Position = new Position (Device.Lat, Device.Lon);

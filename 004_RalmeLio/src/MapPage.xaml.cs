@@ -844,6 +844,19 @@ namespace RalmeLio
 				{
 					lRoute = await App.Api.GetRoute(App.Instance.CurrentLocation, new Coordinates { Latitude = lDevice.Lat, Longitude = lDevice.Lon });
 				}
+				if (lRoute != null && lRoute.Count > 0)
+				{
+					// Center and Radius fit the route's bounds, the way SelectAll fits the pins.
+					Double lMinLat = lRoute.Min(x => x.Latitude);
+					Double lMaxLat = lRoute.Max(x => x.Latitude);
+					Double lMinLon = lRoute.Min(x => x.Longitude);
+					Double lMaxLon = lRoute.Max(x => x.Longitude);
+					Double lLat = (lMinLat + lMaxLat) / 2.0;
+					Double lLon = (lMinLon + lMaxLon) / 2.0;
+					MainMap.Radius = Math.Max(Math.Max(CMMap.GetDistance(lLat, lLon, lMinLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMinLat, lMaxLon)),
+						Math.Max(CMMap.GetDistance(lLat, lLon, lMaxLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMaxLat, lMaxLon))) * 1.2;
+					MainMap.Center = new Position(lLat, lLon);
+				}
 				MainMap.Route = lRoute;
 				imgRoute.Source = Xamarin.Forms.ImageSource.FromStream(() =>
 				{
@@ -1283,9 +1296,7 @@ namespace RalmeLio
         {
 			try
 			{
-				// Pins are matched by Label (device name), so two devices with the same name
-				// update whichever pin comes first.
-				var lPin = (CMMarker)MainMap.Pins.FirstOrDefault(x => x.Label == Device.Name);
+				var lPin = MainMap.Pins.OfType<CMMarker>().FirstOrDefault(x => !x.IsUser && x.DBID == Device.dbID);
 				if (lPin != null)
 				{
 					lPin.Image = Device.MapImage;
@@ -1301,7 +1312,7 @@ namespace RalmeLio
         {
 			try
 			{
-				var lPin = (CMMarker)MainMap.Pins.FirstOrDefault(x => x.Label == Device.Name);
+				var lPin = MainMap.Pins.OfType<CMMarker>().FirstOrDefault(x => !x.IsUser && x.DBID == Device.dbID);
 				if (lPin != null)
 				{
 					lPin.Position = new Position(Device.Lat, Device.Lon);
@@ -1321,7 +1332,7 @@ namespace RalmeLio
 								MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(lPin.Position, MainMap.VisibleRegion.Radius));
 						}
 					}
-					if (App.Api.CurrentLogin.ShowStartAlerts)
+					if (Device == App.Api.SelectedDevice && App.Api.CurrentLogin.ShowStartAlerts)
 					{
 						imgArm.IsVisible = true;
 						switch (Device.StartAlert)
@@ -1337,7 +1348,7 @@ namespace RalmeLio
 								break;
 						}
 					}
-					else
+					else if (Device == App.Api.SelectedDevice)
 					{
 						imgArm.IsVisible = false;
 					}

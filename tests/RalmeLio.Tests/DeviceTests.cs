@@ -29,8 +29,12 @@ namespace RalmeLio.Tests
             Assert.Contains("ALERT \"\" \"Device settings saved.\"", s.Run("tap btnSave"));
             s.Run("alert OK");
             s.Run("back");
-            s.Run("back");
             s.Run("wait 6");
+            var pin = s.Host.OnMain(() => View<CMMap>(s, "MainMap").Pins.OfType<CMMarker>().First(p => !p.IsUser));
+            var before = s.Host.OnMain(() => pin.Position);
+            s.Run("wait 6");
+            Assert.NotEqual(before, s.Host.OnMain(() => pin.Position));
+            s.Run("back");
             Assert.Contains("Van One", Rows(s));
             Assert.InRange(s.Host.OnMain(() => App.Api.Devices.First(d => d.Name == "Van One").Odometer), 50000, 50010);
         }
@@ -97,7 +101,12 @@ namespace RalmeLio.Tests
             Assert.Contains("== CommandsResponsePage ==", screen);
             Assert.Contains("lvwResponses: 2 items", screen);
             Assert.Contains("chkAutoRefresh = on", screen);
+            s.Run("wait 6");
             s.Run("back");
+            s.Run("pick lvwCommands \"Locate now\"");
+            s.Run("tap btnSave");
+            s.Run("alert OK");
+            Assert.Matches("lvwResponses: [34] items", s.Run("wait 6"));
             s.Run("back");
             s.Run("pick cmbDevices \"Camera Van 4\"");
             screen = s.Run("tap imgCommands");

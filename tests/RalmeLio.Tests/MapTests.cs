@@ -114,6 +114,7 @@ namespace RalmeLio.Tests
             s.Run("tap All");
             s.Run("wait 1");
             Assert.Equal(4, DevicePins(s).Length);
+            Assert.DoesNotContain("imgArm", s.Run("wait 6"));
             var (devices, region) = s.Host.OnMain(() => (App.Api.Devices.ToList(), View<CMMap>(s, "MainMap").VisibleRegion));
             double minLat = devices.Min(d => d.Lat), maxLat = devices.Max(d => d.Lat), minLon = devices.Min(d => d.Lon), maxLon = devices.Max(d => d.Lon);
             Near((minLat + maxLat) / 2, region.Center.Latitude, 0.005);
@@ -184,7 +185,9 @@ namespace RalmeLio.Tests
             s.Run("geo 53.47 -2.25");
             s.Run("tap \"Car 2\"");
             s.Run("tap imgRoute");
-            Assert.NotEmpty(View<CMMap>(s, "MainMap").Route);
+            var (route, routeRegion) = s.Host.OnMain(() => (View<CMMap>(s, "MainMap").Route, View<CMMap>(s, "MainMap").VisibleRegion));
+            Near((route.Min(p => p.Latitude) + route.Max(p => p.Latitude)) / 2, routeRegion.Center.Latitude, 0.005);
+            Assert.InRange(routeRegion.Radius.Kilometers, 1, 10);
             s.Run("tap imgRoute");
             Assert.Null(View<CMMap>(s, "MainMap").Route);
 

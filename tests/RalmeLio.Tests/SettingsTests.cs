@@ -70,14 +70,19 @@ namespace RalmeLio.Tests
             Shows(s, "tap SpeedGrid", "[1] Kilometres");
             s.Run("pick lvwSettings Kilometres");
             Shows(s, "tap Back", "lblSpeed \"Kilometres\"");
+            s.Run("tap Back");
+            Shows(s, "tap \"Account Settings\"", "lblSpeed \"Miles\"");
             Shows(s, "tap DateGrid", "[1] MM/DD/YYYY");
             s.Run("pick lvwSettings MM/DD/YYYY");
             s.Run("tap Back");
             Shows(s, "tap Save", "ALERT \"\" \"Account settings saved.\"");
             s.Run("alert OK");
-            Assert.Equal("kph", s.Host.OnMain(() => App.Api.DistanceUnits));
+            Assert.Equal("mph", s.Host.OnMain(() => App.Api.DistanceUnits));
             Assert.Equal("MM/dd/yyyy HH:mm:ss", s.Host.OnMain(() => App.Api.DateTimeFormat));
 
+            s.Run("tap SpeedGrid");
+            s.Run("pick lvwSettings Kilometres");
+            s.Run("tap Back");
             s.Run("tap Language");
             s.Run("pick lvwSettings French");
             Shows(s, "tap Back", "lblLanguage \"French\"");

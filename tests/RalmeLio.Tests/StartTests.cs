@@ -10,8 +10,10 @@ namespace RalmeLio.Tests
         [Fact]
         public void StartsFromMainActivityToTheLoginPageWithTheRenderersApplied()
         {
+            ApiAccess.SerialNo = null;
             using (var session = new AppSession(login: false))
             {
+                Assert.Equal(Android.OS.Build.GetSerial(), ApiAccess.SerialNo);
                 Assert.IsType<MainPage>(session.Host.CurrentPage);
                 Assert.Contains("txtAccount", session.Screen);
                 var renderer = session.Host.OnMain(() => Platform.GetRenderer(((MainPage)session.Host.CurrentPage).FindByName<Entry>("txtAccount")));
