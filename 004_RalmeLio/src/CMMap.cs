@@ -208,6 +208,23 @@ namespace RalmeLio
             set;
         }
 
+        /// <summary>
+        /// Sets Center to the middle of the points' bounds and Radius to the farthest corner plus 20%,
+        /// in kilometres, the way the map pages fit their pins.
+        /// </summary>
+        public void FitTo(List<Location> Points)
+        {
+            double lMinLat = Points.Min(x => x.Latitude);
+            double lMaxLat = Points.Max(x => x.Latitude);
+            double lMinLon = Points.Min(x => x.Longitude);
+            double lMaxLon = Points.Max(x => x.Longitude);
+            double lLat = (lMinLat + lMaxLat) / 2.0;
+            double lLon = (lMinLon + lMaxLon) / 2.0;
+            Radius = Math.Max(Math.Max(GetDistance(lLat, lLon, lMinLat, lMinLon), GetDistance(lLat, lLon, lMinLat, lMaxLon)),
+                Math.Max(GetDistance(lLat, lLon, lMaxLat, lMinLon), GetDistance(lLat, lLon, lMaxLat, lMaxLon))) * 1.2;
+            Center = new Position(lLat, lLon);
+        }
+
         const double EarthRadiusKm = 6378.0;
         const double DegToRadian = 0.017453292519943295;
 

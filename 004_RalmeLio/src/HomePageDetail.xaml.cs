@@ -634,19 +634,9 @@ namespace RalmeLio
 				{
 					lRoute = await App.Api.GetRoute(App.Instance.CurrentLocation, new Coordinates(){Latitude = device.Lat, Longitude = device.Lon});
 				}
+				// Center and Radius have to fit the route before Route moves the map to them.
 				if (lRoute != null && lRoute.Count > 0)
-				{
-					// Center and Radius fit the route's bounds, the way SelectAll fits the pins.
-					double lMinLat = lRoute.Min(x => x.Latitude);
-					double lMaxLat = lRoute.Max(x => x.Latitude);
-					double lMinLon = lRoute.Min(x => x.Longitude);
-					double lMaxLon = lRoute.Max(x => x.Longitude);
-					double lLat = (lMinLat + lMaxLat) / 2.0;
-					double lLon = (lMinLon + lMaxLon) / 2.0;
-					MainMap.Radius = Math.Max(Math.Max(CMMap.GetDistance(lLat, lLon, lMinLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMinLat, lMaxLon)),
-						Math.Max(CMMap.GetDistance(lLat, lLon, lMaxLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMaxLat, lMaxLon))) * 1.2;
-					MainMap.Center = new Position(lLat, lLon);
-				}
+					MainMap.FitTo(lRoute);
 				MainMap.Route = lRoute;
 				imgRoute.Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(App.RouteBase64(mCache.Route))));
 			}

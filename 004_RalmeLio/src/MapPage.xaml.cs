@@ -844,19 +844,9 @@ namespace RalmeLio
 				{
 					lRoute = await App.Api.GetRoute(App.Instance.CurrentLocation, new Coordinates { Latitude = lDevice.Lat, Longitude = lDevice.Lon });
 				}
+				// Center and Radius have to fit the route before Route moves the map to them.
 				if (lRoute != null && lRoute.Count > 0)
-				{
-					// Center and Radius fit the route's bounds, the way SelectAll fits the pins.
-					Double lMinLat = lRoute.Min(x => x.Latitude);
-					Double lMaxLat = lRoute.Max(x => x.Latitude);
-					Double lMinLon = lRoute.Min(x => x.Longitude);
-					Double lMaxLon = lRoute.Max(x => x.Longitude);
-					Double lLat = (lMinLat + lMaxLat) / 2.0;
-					Double lLon = (lMinLon + lMaxLon) / 2.0;
-					MainMap.Radius = Math.Max(Math.Max(CMMap.GetDistance(lLat, lLon, lMinLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMinLat, lMaxLon)),
-						Math.Max(CMMap.GetDistance(lLat, lLon, lMaxLat, lMinLon), CMMap.GetDistance(lLat, lLon, lMaxLat, lMaxLon))) * 1.2;
-					MainMap.Center = new Position(lLat, lLon);
-				}
+					MainMap.FitTo(lRoute);
 				MainMap.Route = lRoute;
 				imgRoute.Source = Xamarin.Forms.ImageSource.FromStream(() =>
 				{
