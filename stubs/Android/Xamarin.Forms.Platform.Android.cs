@@ -68,7 +68,8 @@ namespace Xamarin.Forms.Platform.Android
 		void ShowAlert(object args, Task answered)
 		{
 			Alerts.Add(args);
-			answered.ContinueWith(_ => new Handler(Looper.MainLooper).Post(() => Alerts.Remove(args)));
+			// Answered on the main thread, the alert leaves the screen at once, before the app's own continuation runs.
+			answered.ContinueWith(_ => Alerts.Remove(args), TaskContinuationOptions.ExecuteSynchronously);
 		}
 
 		/// <summary>Brings the screen in line with the application: the top modal page, else MainPage, and the pages

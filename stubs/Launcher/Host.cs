@@ -375,8 +375,6 @@ namespace Launcher
 		{
 			var buttons = Buttons(alert);
 			int index = cancel ? -1 : IndexOf(buttons, choice);
-			if (cancel || index >= 0)
-				Activity.Alerts.Remove(alert); // off the screen at once, before the app's continuation runs
 			if (alert is AlertArguments a)
 			{
 				if (cancel)
