@@ -103,7 +103,8 @@ namespace CodeMonkey.Droid
                     if (permissions[i] == Manifest.Permission.AccessCoarseLocation || permissions[i] == Manifest.Permission.AccessFineLocation)
                     {
                       RalmeLio.ApiAccess.LocationAllowed = grantResults[i] == Android.Content.PM.Permission.Granted;
-                      if (RalmeLio.ApiAccess.LocationAllowed) ((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 5000, 10, this);
+                      // The GPS provider needs the fine permission; a coarse-only grant would throw here.
+                      if (RalmeLio.ApiAccess.LocationAllowed && permissions[i] == Manifest.Permission.AccessFineLocation) ((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 5000, 10, this);
                     }
                     else if (permissions[i] == Manifest.Permission.ReadPhoneState)
                     {

@@ -216,6 +216,7 @@ namespace RalmeLio
       catch (Exception x)
       {
         lblError.Text = x.Message;
+        lblError.IsVisible = true;
       }
       finally
       {

@@ -200,8 +200,10 @@ namespace RalmeLio
                     lResult = JsonConvert.DeserializeObject<string>(await lResponse.Content.ReadAsStringAsync());
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception Ex)
+            {
+                ErrorHandler(Ex.Message + " occurred while attempting to get the stream URL");
+            }
 
 			return lResult;
 		}
@@ -280,7 +282,7 @@ namespace RalmeLio
 					Password = lCache.Account.Password;
 					RememberMe = true;
 				}
-				lUrl = "api/MobileApp/Login?AccountName=" + Account + "&AccountUserName=" + Username + "&AccountPassword=" + Password + "&pType=" + ((int)App.ApplicationType).ToString();
+				lUrl = "api/MobileApp/Login?AccountName=" + Uri.EscapeDataString(Account ?? "") + "&AccountUserName=" + Uri.EscapeDataString(Username ?? "") + "&AccountPassword=" + Uri.EscapeDataString(Password ?? "") + "&pType=" + ((int)App.ApplicationType).ToString();
                 LogCall(lUrl);
 
                 lResponse = await lRequest.GetAsync(lUrl);
@@ -769,7 +771,7 @@ namespace RalmeLio
 				HttpResponseMessage lResponse;
 				string lData;
 				StringContent lContent = new StringContent("");
-				lUrl = "api/MobileApp/ChangePassword?AccountID=" + mLogin.AccountID.ToString() + "&SessionID=" + mLogin.SessionID + "&OldPassword=" + Old + "&NewPassword=" + New;
+				lUrl = "api/MobileApp/ChangePassword?AccountID=" + mLogin.AccountID.ToString() + "&SessionID=" + mLogin.SessionID + "&OldPassword=" + Uri.EscapeDataString(Old ?? "") + "&NewPassword=" + Uri.EscapeDataString(New ?? "");
 				lResponse = await lRequest.PostAsync(lUrl, lContent);
 				LogCall(lUrl, false);
 				if (lResponse != null)
@@ -1107,7 +1109,7 @@ namespace RalmeLio
 						lLat = lLocation.Latitude;
 						lLon = lLocation.Longitude;
 					}
-					lUrl = "api/MobileApp/GetDeviceData?SessionID=" + mLogin.SessionID + "&AccountID=" + mLogin.AccountID.ToString() + "&Account=" + mLogin.AccountName + "&Username=" + mLogin.Username + "&Password=" + mLogin.Password + "&PullAll=False&PushToken=" + mOneSignalID + "&PushSettings=" + PushSettings.Value.ToString() + "&Serial=" + SerialNo + "&Lat=" + lLat.ToString() + "&Lon=" + lLon.ToString() + "&GetCommands=false&pType=" + ((int)App.ApplicationType).ToString();
+					lUrl = "api/MobileApp/GetDeviceData?SessionID=" + mLogin.SessionID + "&AccountID=" + mLogin.AccountID.ToString() + "&Account=" + Uri.EscapeDataString(mLogin.AccountName ?? "") + "&Username=" + Uri.EscapeDataString(mLogin.Username ?? "") + "&Password=" + Uri.EscapeDataString(mLogin.Password ?? "") + "&PullAll=" + PullAll.ToString() + "&PushToken=" + mOneSignalID + "&PushSettings=" + PushSettings.Value.ToString() + "&Serial=" + SerialNo + "&Lat=" + lLat.ToString() + "&Lon=" + lLon.ToString() + "&GetCommands=false&pType=" + ((int)App.ApplicationType).ToString();
 					LogCall(lUrl, true, null, LogItemTypeEnum.Devices);
 
 					lResponse = await lRequest.GetAsync(lUrl);
@@ -1300,6 +1302,7 @@ namespace RalmeLio
 			}
 			catch (Exception Ex)
 			{
+				ErrorHandler(Ex.Message + " occurred while attempting to update fence");
 			}
 
 			return lResult;
@@ -1316,7 +1319,7 @@ namespace RalmeLio
 
 			try
 			{
-				lUrl = "api/MobileApp/Search?AccountID=" + mLogin.AccountID.ToString() + "&SessionID=" + mLogin.SessionID + "&Value=" + Address;
+				lUrl = "api/MobileApp/Search?AccountID=" + mLogin.AccountID.ToString() + "&SessionID=" + mLogin.SessionID + "&Value=" + Uri.EscapeDataString(Address ?? "");
                 LogCall(lUrl);
 
 				lResponse = await lRequest.GetAsync(lUrl);
@@ -1495,7 +1498,7 @@ namespace RalmeLio
 			}
 			catch (Exception Ex)
 			{ }
-			if (PushSettings == null)
+			if (!lResult)
 			{
 				if (mLogin == null)
 				{

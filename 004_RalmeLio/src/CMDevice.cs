@@ -52,7 +52,7 @@ namespace RalmeLio
                 if(mStartAlert != value)
                 {
                     mStartAlert = value;
-                    RaisePropertyChanged("MotionAlarmEnabled");
+                    RaisePropertyChanged("StartAlert");
                     if (MotionAlarmChanged != null)
                     {
                         MotionAlarmChanged(this);
@@ -210,6 +210,7 @@ namespace RalmeLio
                 // The factory returns a new MemoryStream on every call because Forms may read the
                 // source more than once and each read must start at offset zero.
                 mListImageSource = ImageSource.FromStream(() => { return new MemoryStream(mListImage); });
+                RaisePropertyChanged("ListImageSource");
             }
 
         }

@@ -201,8 +201,7 @@ namespace RalmeLio
 
                 if (lActive == null)
                 {
-                    // lAccount can be null here, in which case this throws and the catch swallows
-                    // it.
+                    // lAccount can be null here, in which case this throws and the catch logs it.
                     await Application.Current.MainPage.DisplayAlert("", lAccount.SelectCommandText, lAccount.OKText);
 
                     return;
@@ -225,7 +224,7 @@ namespace RalmeLio
             }
 			catch (Exception ex)
 			{
-
+                App.Api.ErrorHandler(ex.Message + " occurred while sending command", LogItemTypeEnum.General);
 			}
             finally
             {
@@ -235,8 +234,8 @@ namespace RalmeLio
 		}
 
         /// <summary>
-        /// Any failure, including an empty or invalid entry rejected by the API, is swallowed
-        /// without feedback.
+        /// A failure goes to the error log: TachoCheck logs a rejected entry, and the catch logs
+        /// an exception.
         /// </summary>
         private async void Tacho_Clicked(object sender, EventArgs e)
         {
@@ -248,6 +247,7 @@ namespace RalmeLio
             }
             catch (Exception ex)
             {
+                App.Api.ErrorHandler(ex.Message + " occurred while checking the tacho entry", LogItemTypeEnum.General);
 
             }
 

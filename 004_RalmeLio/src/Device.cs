@@ -34,14 +34,15 @@ namespace RalmeLio
 
         /// <summary>
         /// Maps the heading into 45-degree sectors centred on each compass point: 100 gives "E" and
-        /// 200 gives "S". Writes the field directly and always notifies, with no equality check.
+        /// 200 gives "S"; 350 gives "N", and values outside 0-359 give "N/A". Writes the field
+        /// directly and always notifies, with no equality check.
         /// </summary>
-        public int Heading { get { return mHeading; } set { mHeading = value; if (mHeading >= 0 && mHeading < 22.5) mHeadingString = "N"; else if (mHeading < 67.5) mHeadingString = "NE"; else if (mHeading < 112.5) mHeadingString = "E"; else if (mHeading < 157.5) mHeadingString = "SE"; else if (mHeading < 202.5) mHeadingString = "S"; else if (mHeading < 247.5) mHeadingString = "SW"; else if (mHeading < 292.5) mHeadingString = "W"; else if (mHeading < 337.5) mHeadingString = "NW"; else mHeadingString = "N/A"; RaisePropertyChanged("Heading"); RaisePropertyChanged("HeadingStr"); RaisePropertyChanged("HeadingString"); } }
+        public int Heading { get { return mHeading; } set { mHeading = value; if (mHeading < 0 || mHeading >= 360) mHeadingString = "N/A"; else if (mHeading < 22.5) mHeadingString = "N"; else if (mHeading < 67.5) mHeadingString = "NE"; else if (mHeading < 112.5) mHeadingString = "E"; else if (mHeading < 157.5) mHeadingString = "SE"; else if (mHeading < 202.5) mHeadingString = "S"; else if (mHeading < 247.5) mHeadingString = "SW"; else if (mHeading < 292.5) mHeadingString = "W"; else if (mHeading < 337.5) mHeadingString = "NW"; else mHeadingString = "N"; RaisePropertyChanged("Heading"); RaisePropertyChanged("HeadingStr"); RaisePropertyChanged("HeadingString"); } }
         public string HeadingString { get { return mHeadingString; } set { if (mHeadingString != value) { mHeadingString = value; RaisePropertyChanged("HeadingString"); } } }
 
         public string Name { get { return mName; } set { if (mName != value) { mName = value; RaisePropertyChanged("Name"); } } }
 
-        public DeviceStatus Status { get { return mStatus; } set { if (mStatus != value) { mStatus = value; RaisePropertyChanged("StatusColor"); } } }
+        public DeviceStatus Status { get { return mStatus; } set { if (mStatus != value) { mStatus = value; RaisePropertyChanged("Status"); } } }
 
         public Motion MotionStatus { get; set; }
 

@@ -23,6 +23,8 @@ namespace RalmeLio
 		List<CMMarker> mOtherUsers;
 		byte[] mOtherUser;
 		bool mDrawerOpen;
+		/// <summary>Counts the drawer builds; a build that a later one has overtaken adds no more rows.</summary>
+		int mAuxBuild;
 		bool FirstMapLoad = true;
 		int FmapTimeout = 500;
 
@@ -127,7 +129,7 @@ namespace RalmeLio
 			}
 		}
 
-		void Extras_Tapped(object sender, EventArgs e)
+		async void Extras_Tapped(object sender, EventArgs e)
 		{
 			try
 			{
@@ -142,11 +144,11 @@ namespace RalmeLio
 					// exception is swallowed by the catch below.
 					if(device.AuxDataInfo == null || device.AuxDataInfo.Count == 0)
 					{
-						LoadAuxData(device, false);
+						await LoadAuxData(device, false);
 					}
 					else
 					{
-						LoadAuxData(device, true);
+						await LoadAuxData(device, true);
 					}
 				}
 			}
@@ -232,8 +234,9 @@ namespace RalmeLio
 			}
 		}
 
-		async void LoadAuxData(CMDevice Device, bool AuxData)
+		async Task LoadAuxData(CMDevice Device, bool AuxData)
 		{
+			int lBuild = ++mAuxBuild;
 			try
 			{
 				// Setting -1 drops any height cap from ExtrasGrid_SizeChanged, so the scroll area
@@ -269,8 +272,8 @@ namespace RalmeLio
 							Image lImage = new Image ();
 							lValue = new Label () { TextColor = Color.White, VerticalOptions = LayoutOptions.Fill, VerticalTextAlignment = TextAlignment.Center };
 							// Awaiting the image lookup gives control back to the UI loop, so
-							// another call can clear ExtrasGrid while this one is still adding
-							// rows.
+							// another call can clear ExtrasGrid meanwhile; this one then stops
+							// before adding its row.
 							lImage.Source = await App.Api.AuxImages.GetImageByName(Device, lAux.Image);
 							lValue.Text = lAux.Text;
 							lGrid.Children.Add (lImage);
@@ -289,6 +292,8 @@ namespace RalmeLio
 								Grid.SetColumn (lImage, 2);
 								Grid.SetColumn (lValue, 3);
 							}
+							if (lBuild != mAuxBuild)
+								return;
 							ExtrasGrid.Children.Add (lGrid);
 						}
 					}
@@ -320,7 +325,10 @@ namespace RalmeLio
 					MapGrid.RowDefinitions[2].Height = new GridLength (1, GridUnitType.Auto);
 				}
 			}
-			catch(Exception) {}
+			catch(Exception ex)
+			{
+				App.Api.ErrorHandler(ex.Message + " occurred while loading auxiliary data", LogItemTypeEnum.General);
+			}
 		}
 
 		void Api_OtherUsersUpdated(List<AppUSerLocations> Users)
@@ -534,10 +542,10 @@ namespace RalmeLio
 					if(ApiAccess.LocationAllowed)
 					{
 						mCache.Follow = FollowEnum.FollowMe;
-						// A visible region of 90 latitude degrees is treated as the map not yet
-						// being zoomed in, so a 1 mile region is used instead of keeping the
-						// current radius.
-						if(MainMap.VisibleRegion.LatitudeDegrees == 90)
+						// No visible region yet, or one of 90 latitude degrees, is treated as the
+						// map not yet being zoomed in, so a 1 mile region is used instead of
+						// keeping the current radius.
+						if(MainMap.VisibleRegion == null || MainMap.VisibleRegion.LatitudeDegrees == 90)
 						{
 							MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(App.Instance.CurrentLocation.Latitude, App.Instance.CurrentLocation.Longitude), Xamarin.Forms.Maps.Distance.FromMiles(1)));
 						}
@@ -903,6 +911,8 @@ namespace RalmeLio
 					lDevice.PositionChanged -= Device_PositionChanged;
 					lDevice.IconChanged -= Device_IconChanged;
 					lDevice.AuxDataChanged -= Device_AuxDataChanged;
+				} else {
+					UnhookAll ();
 				}
 				DevStatusRow0.IsVisible = true;
 				DevStatusRow1.IsVisible = true;
@@ -1101,6 +1111,8 @@ namespace RalmeLio
 					lDevice.PositionChanged -= Device_PositionChanged;
 					lDevice.IconChanged -= Device_IconChanged;
 					lDevice.AuxDataChanged -= Device_AuxDataChanged;
+				} else {
+					UnhookAll ();
 				}
 				ClearMap ();
 				App.Api.SelectedDevice = null;
@@ -1132,9 +1144,9 @@ namespace RalmeLio
 						}
 					}
 				}
-				// The bounds start at Double.MaxValue and Double.MinValue, so when no device has a
-				// nonzero position the sum of the min and max here is not a usable latitude; the
-				// catch below is what absorbs a failure from that.
+				// With no nonzero position there is nothing to fit, and the map stays where it is.
+				if (lMinLat == Double.MaxValue)
+					return;
 				lCenterLat = (lMinLat + lMaxLat) / 2;
 				lCenterLon = (lMinLon + lMaxLon) / 2;
 				// The distances from the centre to the four corners of the bounding box are
@@ -1161,6 +1173,15 @@ namespace RalmeLio
 			} 
 			catch (Exception ex) {
 				App.Api.ErrorHandler(ex.Message + " occurred while selecting all", LogItemTypeEnum.General);
+			}
+		}
+
+		/// <summary>Takes off the handlers that SelectAll put on every device.</summary>
+		void UnhookAll()
+		{
+			foreach (CMDevice device in App.Api.Devices) {
+				device.PositionChanged -= Device_PositionChanged;
+				device.IconChanged -= Device_IconChanged;
 			}
 		}
 

@@ -236,6 +236,7 @@ namespace RalmeLio
             catch (Exception ex)
             {
                 lblError.Text = ex.Message;               
+                lblError.IsVisible = true;
             } finally
             {
                 Loading.IsVisible = false;

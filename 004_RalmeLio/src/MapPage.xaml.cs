@@ -22,6 +22,8 @@ namespace RalmeLio
 		private bool FirstMapLoad = true;
 		private int FmapTimeout = 500;
 		private bool mDrawerOpen;
+		/// <summary>Counts the drawer builds; a build that a later one has overtaken adds no more rows.</summary>
+		private int mAuxBuild;
 
 		public MapPage()
 		{
@@ -178,8 +180,9 @@ namespace RalmeLio
 				}
 
 			}
-			catch (Exception )
+			catch (Exception ex)
 			{
+				App.Api.ErrorHandler(ex.Message + " occurred while opening report", LogItemTypeEnum.General);
 				return;
 			}
 			finally
@@ -190,7 +193,7 @@ namespace RalmeLio
 
 
 
-		private void Extras_Tapped(object sender, EventArgs e)
+		private async void Extras_Tapped(object sender, EventArgs e)
         {
 			CMDevice lDevice = null;
 			try
@@ -204,9 +207,9 @@ namespace RalmeLio
 					lDevice = App.Api.SelectedDevice;
 
 					if (lDevice.AuxDataInfo == null || lDevice.AuxDataInfo.Count == 0)
-						LoadAuxData(lDevice, false);
+						await LoadAuxData(lDevice, false);
 					else
-						LoadAuxData(lDevice, true);
+						await LoadAuxData(lDevice, true);
 				}
 			}
 			catch (Exception ex)
@@ -299,11 +302,11 @@ namespace RalmeLio
 		/// <summary>
 		/// Rebuilds the drawer from scratch: row 0 is the last-comm-time row, then one row per pair
 		/// of aux items. With AuxData false only the time row is added. Device must be non-null
-		/// whenever the drawer is open, and AuxDataInfo is read after the open branch, so a null
-		/// list throws and the exception is swallowed.
+		/// whenever the drawer is open; a null AuxDataInfo counts as no items.
 		/// </summary>
-		private async void LoadAuxData(CMDevice Device, bool AuxData)
+		private async Task LoadAuxData(CMDevice Device, bool AuxData)
         {
+			int lBuild = ++mAuxBuild;
 			Label lValue;
 			Grid lGrid;
 			Image lImage;
@@ -379,8 +382,8 @@ namespace RalmeLio
 								HorizontalOptions = LayoutOptions.Start,
 							};
 							// Awaiting inside the loop means rows are added one at a time, and a
-							// tap that clears ExtrasGrid in the meantime can interleave with this
-							// build.
+							// later build can clear ExtrasGrid in the meantime; this build then
+							// stops before adding its row.
 							lImage.Source = await App.Api.AuxImages.GetImageByName(Device, lAux.Image);
 							lValue.Text = lAux.Text;
 
@@ -412,13 +415,15 @@ namespace RalmeLio
 								Grid.SetColumn(lValue, 3);
 
 							}
+							if (lBuild != mAuxBuild)
+								return;
 							ExtrasGrid.Children.Add(lGrid);
 
 						}
 					}
 
 					imgExtras.BackgroundColor = Color.FromHex("555555");
-					if (Device.AuxDataInfo.Count == 0)
+					if (Device.AuxDataInfo == null || Device.AuxDataInfo.Count == 0)
 						ExtrasGrid.Padding = new Thickness(0, 0, 0, 0);
 					else
 						ExtrasGrid.Padding = new Thickness(0, 0, 0, 10);
@@ -444,7 +449,7 @@ namespace RalmeLio
 			}
             catch(Exception ex)
             {
-
+				App.Api.ErrorHandler(ex.Message + " occurred while loading auxiliary data", LogItemTypeEnum.General);
             }
         }
         private void Api_OtherUsersUpdated(List<AppUSerLocations> Users)
@@ -697,10 +702,10 @@ namespace RalmeLio
 						if (ApiAccess.LocationAllowed == true)
 						{
 							mCache.Follow = FollowEnum.FollowMe;
-							// A 90-degree latitude span is treated as the map not yet having a
-							// real region, so a fixed 1-mile radius is used instead of the visible
-							// one.
-							if (MainMap.VisibleRegion.LatitudeDegrees == 90)
+							// No region yet, or a 90-degree latitude span, is treated as the map not
+							// yet having a real region, so a fixed 1-mile radius is used instead of
+							// the visible one.
+							if (MainMap.VisibleRegion == null || MainMap.VisibleRegion.LatitudeDegrees == 90)
 								MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(App.Instance.CurrentLocation.Latitude, App.Instance.CurrentLocation.Longitude), Distance.FromMiles(1)));
 							else
 								MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(App.Instance.CurrentLocation.Latitude, App.Instance.CurrentLocation.Longitude), MainMap.VisibleRegion.Radius));
@@ -1148,6 +1153,10 @@ namespace RalmeLio
 					lDevice.AuxDataChanged -= Device_AuxDataChanged;
 					lDevice.MotionAlarmChanged -= Device_MotionAlarmChanged;
 				}
+				else
+				{
+					UnhookAll();
+				}
 				DevStatusRow0.IsVisible = true;
 				DevStatusRow1.IsVisible = true;
 
@@ -1414,6 +1423,11 @@ namespace RalmeLio
 						lDevice.PositionChanged -= Device_PositionChanged;
 						lDevice.IconChanged -= Device_IconChanged;
 						lDevice.AuxDataChanged -= Device_AuxDataChanged;
+						lDevice.MotionAlarmChanged -= Device_MotionAlarmChanged;
+					}
+					else
+					{
+						UnhookAll();
 					}
 					ClearMap();
 					App.Api.SelectedDevice = null;
@@ -1455,8 +1469,9 @@ namespace RalmeLio
 						}
 
 					}
-					// If no device had a usable position the bounds stay at MaxValue/MinValue and
-					// this center is not a real coordinate.
+					// With no usable position there is nothing to fit, and the map stays where it is.
+					if (lMinLat == Double.MaxValue)
+						return;
 					lLat = (lMinLat + lMaxLat) / 2.0;
 					lLon = (lMinLon + lMaxLon) / 2.0;
 					Double lD1 = CMMap.GetDistance(lLat, lLon, lMinLat, lMinLon);
@@ -1486,6 +1501,16 @@ namespace RalmeLio
 			}
 
         }
+
+		/// <summary>Takes off the handlers that SelectAll put on every device.</summary>
+		private void UnhookAll()
+		{
+			foreach (CMDevice lDevice in App.Api.Devices)
+			{
+				lDevice.PositionChanged -= Device_PositionChanged;
+				lDevice.IconChanged -= Device_IconChanged;
+			}
+		}
 
 		private void ClearMap()
         {

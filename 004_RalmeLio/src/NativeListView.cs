@@ -13,13 +13,14 @@ namespace RalmeLio
             typeof(IEnumerable<CMDevice>),
             typeof(NativeListView),
             new List<CMDevice>(),
-            BindingMode.TwoWay);
+            BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((NativeListView)bindable).ItemsSource = (IEnumerable<CMDevice>)newValue);
 
         public IEnumerable<CMDevice> Items
         {
             get => (IEnumerable<CMDevice>)GetValue(ItemsProperty);
-            // ItemsSource only follows Items when it is assigned through this setter.
-            // Xamarin.Forms bindings call SetValue directly and skip it.
+            // ItemsSource follows Items both here and, for bindings that call SetValue directly,
+            // in the property's change callback.
             set
             {
                 SetValue(ItemsProperty, value);

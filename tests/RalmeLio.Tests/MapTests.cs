@@ -98,7 +98,11 @@ namespace RalmeLio.Tests
             Assert.Contains("lblAccuracy \"" + van.AccuracyStr + "\"", screen);
             Assert.Contains("\"" + van.Address + "\"", screen);
             Assert.Contains("\"" + van.SpeedStr + "\"", screen);
-            Assert.Contains("Last Comm Time:", s.Run("tap imgExtras"));
+            // A second tap while the drawer loads is ignored, so it opens once, with its first row.
+            string drawer = s.Run("tap imgExtras 2");
+            Assert.Contains("Last Comm Time:", drawer);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(drawer, "Ignition on"));
+            Assert.Equal(("N", "N/A"), s.Host.OnMain(() => { van.Heading = 350; string north = van.HeadingString; van.Heading = -10; return (north, van.HeadingString); }));
             s.Run("pick cmbDevices \"Car 2\"");
             Assert.Equal(new[] { "Car 2" }, DevicePins(s));
             Assert.Contains("DeviceGrid", s.Run("back"));
@@ -112,9 +116,20 @@ namespace RalmeLio.Tests
         {
             using var s = Session();
             s.Run("tap All");
+            s.Run("pick cmbDevices \"Van 1\"");
+            s.Run("tap imgArm");
+            s.Run("alert OK");
+            s.Run("pick cmbDevices All");
             s.Run("wait 1");
             Assert.Equal(4, DevicePins(s).Length);
+            // Van 1 moves with its start alert set, so the server triggers it: All shows no arm icon still,
+            // and each move of Van 1 moves its pin once, however often All was picked.
+            var (van, pin) = s.Host.OnMain(() => (App.Api.Devices.First(d => d.Name == "Van 1"), View<CMMap>(s, "MainMap").Pins.OfType<CMMarker>().First(p => p.Label == "Van 1")));
+            int changes = 0, moves = 0;
+            s.Host.OnMain(() => { van.PositionChanged += d => changes++; pin.PositionChanged += m => moves++; });
             Assert.DoesNotContain("imgArm", s.Run("wait 6"));
+            Assert.NotEqual(0, changes);
+            Assert.Equal(changes, s.Host.OnMain(() => moves));
             var (devices, region) = s.Host.OnMain(() => (App.Api.Devices.ToList(), View<CMMap>(s, "MainMap").VisibleRegion));
             double minLat = devices.Min(d => d.Lat), maxLat = devices.Max(d => d.Lat), minLon = devices.Min(d => d.Lon), maxLon = devices.Max(d => d.Lon);
             Near((minLat + maxLat) / 2, region.Center.Latitude, 0.005);

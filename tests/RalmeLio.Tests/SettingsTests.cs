@@ -113,12 +113,12 @@ namespace RalmeLio.Tests
             s.Run("type txtNew demo");
             Shows(s, "tap Save", "\"The new and old passwords are the same.\"");
             s.Run("alert OK");
-            s.Run("type txtNew secret");
-            s.Run("type txtConfirm secrets");
+            s.Run("type txtNew \"se&cret #1\"");
+            s.Run("type txtConfirm \"se&cret #2\"");
             Shows(s, "tap Save", "\"The new and confirmed passwords do not match\"");
             s.Run("alert OK");
             s.Run("type txtOld wrong");
-            s.Run("type txtConfirm secret");
+            s.Run("type txtConfirm \"se&cret #1\"");
             Shows(s, "tap Save", "\"Failed to change the password.\"");
             s.Run("alert OK");
             s.Run("type txtOld demo");
@@ -131,7 +131,9 @@ namespace RalmeLio.Tests
             s.Run("tap \"Log out\"");
             s.Login();
             Shows(s, null, "lblError \"Invalid login details\"");
-            s.Login(password: "secret");
+            s.Login(password: "se");
+            Shows(s, null, "lblError \"Invalid login details\"");
+            s.Login(password: "\"se&cret #1\"");
             Shows(s, null, "== MapPage ==");
         }
 

@@ -54,6 +54,8 @@ namespace RalmeLio.Droid
 				Control.SetTextSize(ComplexUnitType.Sp, 14);
 				Control.Gravity = GravityFlags.Center;
 				Control.SetPadding(5, 0, 5, 0);
+				// A recycled control keeps the handler from its earlier element.
+				Control.Click -= Control_Click;
 				Control.Click += Control_Click;
 				
 				
