@@ -21,9 +21,9 @@ namespace RalmeLio
         }
 
         /// <summary>
-        /// Runs both from the constructor and on every Appearing, so the controls are refreshed
-        /// from storage each time the page is shown. Any exception is swallowed, leaving the
-        /// controls as they were.
+        /// Runs both from the constructor and on every Appearing, so the switches are refreshed
+        /// from storage each time the page is shown; an address already typed is kept. Any
+        /// exception is swallowed, leaving the controls as they were.
         /// </summary>
         private async void LoadPage()
         {
@@ -33,7 +33,8 @@ namespace RalmeLio
                 (On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
 
                 mCache = await App.Api.Storage.LoadFromStorage();
-                txtCustom.Text = mCache.ApiUrl;
+                if (string.IsNullOrEmpty(txtCustom.Text))
+                    txtCustom.Text = mCache.ApiUrl;
                 // Setting IsToggled to a new value raises Toggled, which writes the cache back to
                 // storage.
                 chkAppSettings.IsToggled = mCache.AppSettings;
