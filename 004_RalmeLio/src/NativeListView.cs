@@ -19,12 +19,11 @@ namespace RalmeLio
         public IEnumerable<CMDevice> Items
         {
             get => (IEnumerable<CMDevice>)GetValue(ItemsProperty);
-            // ItemsSource follows Items both here and, for bindings that call SetValue directly,
-            // in the property's change callback.
+            // ItemsSource follows Items in the property's change callback, so bindings that call
+            // SetValue directly update it too.
             set
             {
                 SetValue(ItemsProperty, value);
-                this.ItemsSource = value;
             }
         }
 
