@@ -11,7 +11,7 @@ namespace RalmeLio
 {
     public partial class App : Application
     {
-        #region Baase64
+        #region Base64
         /// <summary>
         /// The images below are PNG data in Base64 without a "data:" prefix; a consumer must decode
         /// them, for example with Convert.FromBase64String, before use. They are expression-bodied
