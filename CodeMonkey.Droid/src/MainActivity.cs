@@ -73,7 +73,7 @@ namespace CodeMonkey.Droid
               ((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 5000, 10, this);
             }
 
-            RalmeLio.App.VendorLogo = (ImageSource)"mainlogo.png";
+            RalmeLio.App.VendorLogo = "mainlogo.png";
             // Static settings above are assigned before the app object is constructed.
             LoadApplication(new RalmeLio.App(RalmeLio.BrandEnum.Analytical));
         }

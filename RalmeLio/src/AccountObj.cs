@@ -32,7 +32,7 @@ namespace RalmeLio
         /// </summary>
         public Language? Lang { get; set; }
 
-        public DisanceUnits? DistanceUnits { get; set; }
+        public DistanceUnits? DistanceUnits { get; set; }
 
         public DateFormat? DateFormat { get; set; }
 

@@ -27,7 +27,7 @@ namespace RalmeLio
         // Only what this visit picks is saved.
         App.Api.SelectedUnitSpeed = App.Api.SelectedDateFormat = App.Api.SelectedLanguage = null;
         var lAccount = App.Api.CurrentLogin;
-        foreach (DisanceUnits lUnit in Enum.GetValues(typeof(DisanceUnits)))
+        foreach (DistanceUnits lUnit in Enum.GetValues(typeof(DistanceUnits)))
         {
           mDistances.Add(new BaseModel() { ID = (int)lUnit, Name = lUnit.ToString() });
         }
@@ -102,11 +102,11 @@ namespace RalmeLio
     async void CMBlue_Clicked(object sender, EventArgs e)
     {
       var lAccount = App.Api.CurrentLogin;
-      bool lLanguage = false;
+      bool lLanguageChanged = false;
       if (App.Api.SelectedUnitSpeed != null)
       {
         // The selected ID is cast straight to the enum, so list IDs must equal the enum values.
-        lAccount.DistanceUnits = (DisanceUnits)App.Api.SelectedUnitSpeed.ID;
+        lAccount.DistanceUnits = (DistanceUnits)App.Api.SelectedUnitSpeed.ID;
       }
       if (App.Api.SelectedDateFormat != null)
       {
@@ -118,7 +118,7 @@ namespace RalmeLio
        // change could not be detected.
        if(lAccount.Lang != (Language)App.Api.SelectedLanguage.ID)
         {
-          lLanguage = true;
+          lLanguageChanged = true;
         }
         lAccount.Lang = (Language)App.Api.SelectedLanguage.ID;
       }
@@ -127,7 +127,7 @@ namespace RalmeLio
       var lResult = await App.Api.UpdateAccount();
       if(lResult)
       {
-          if(lLanguage)
+          if(lLanguageChanged)
           {
             await Application.Current.MainPage.DisplayAlert("", lAccount.LangChangeText,lAccount.OKText);
           }

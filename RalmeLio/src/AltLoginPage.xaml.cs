@@ -24,7 +24,7 @@ namespace RalmeLio
     /// Set while a login is running so repeated button presses do not start a second one; cleared
     /// in Login's finally block.
     /// </summary>
-    bool lLoginawait = false;
+    bool mLoginRunning = false;
     public AltLoginPage()
     {
       InitializeComponent();
@@ -90,13 +90,13 @@ namespace RalmeLio
     /// </summary>
     string GenerateUID()
     {
-      string lUID;
+      string lGuid;
       string UID = "";
       try
       {
-        lUID = Guid.NewGuid().ToString();
+        lGuid = Guid.NewGuid().ToString();
         MD5 md5Hasher = MD5.Create();
-        byte[] data = Encoding.ASCII.GetBytes(lUID);
+        byte[] data = Encoding.ASCII.GetBytes(lGuid);
         data = md5Hasher.ComputeHash(data);
 
         for (int i = 0; i < data.Length; i++)
@@ -174,9 +174,9 @@ namespace RalmeLio
 
     async void CMBlack_Clicked(object sender, EventArgs e)
     {
-      if(!lLoginawait)
+      if(!mLoginRunning)
       {
-        lLoginawait = true;
+        mLoginRunning = true;
         await Login(txtAccount.Text, txtUsername.Text, txtPassword.Text, chkLogin.IsToggled);
       }
     }
@@ -222,7 +222,7 @@ namespace RalmeLio
       {
         Loading.IsVisible = false;
         Loading.IsRunning = false;
-        lLoginawait = false;
+        mLoginRunning = false;
       }
     }
 

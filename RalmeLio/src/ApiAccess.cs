@@ -15,7 +15,7 @@ using Com.OneSignal;
 namespace RalmeLio
 {
     public delegate void DebugMessageHandler(string Message);
-    public delegate void OtherUsersHandler(List<AppUSerLocations> Users);
+    public delegate void OtherUsersHandler(List<AppUserLocations> Users);
     public delegate void StreamAvailableHandler(int CamID, bool Available);
 
     public partial class ApiAccess
@@ -26,7 +26,7 @@ namespace RalmeLio
         private AccountObj mLogin;
         private ObservableCollection<CMDevice> mAllDevices;
         private string mOneSignalID = "";
-        private List<AppUSerLocations> mOtherUsers;
+        private List<AppUserLocations> mOtherUsers;
         private ImageListModel mAuxImages;
 		private DateTime mLastSuccess = DateTime.MinValue;
 		private List<LogModel> mErrorLog = new List<LogModel>();
@@ -511,22 +511,22 @@ namespace RalmeLio
 								if (lDay.JourneyOverview.Length > 0)
 								{
 
-									foreach (Journeyoverview lJorney in lDay.JourneyOverview)
+									foreach (Journeyoverview lJourney in lDay.JourneyOverview)
 									{
-										lStart = lDay.RawDataDay[lJorney.JourneyStartInt];
-										lJorney.StartTime = ((DateTime)lStart.DateTime).ToString("HH:mm");
-										lJorney.StartAddress = lStart.Location;
-										lJorney.StartImage = Data.StartSource;
-										lStart = lDay.RawDataDay[lJorney.JourneyEndInt];
-										lJorney.EndTime = ((DateTime)lStart.DateTime).ToString("HH:mm");
-										lJorney.EndAddress = lStart.Location;
-										lJorney.EndImage = Data.StopSource;
-										lJorney.Waypoints = new List<Data>();
+										lStart = lDay.RawDataDay[lJourney.JourneyStartInt];
+										lJourney.StartTime = ((DateTime)lStart.DateTime).ToString("HH:mm");
+										lJourney.StartAddress = lStart.Location;
+										lJourney.StartImage = Data.StartSource;
+										lStart = lDay.RawDataDay[lJourney.JourneyEndInt];
+										lJourney.EndTime = ((DateTime)lStart.DateTime).ToString("HH:mm");
+										lJourney.EndAddress = lStart.Location;
+										lJourney.EndImage = Data.StopSource;
+										lJourney.Waypoints = new List<Data>();
 
-										for (int lCount = lJorney.JourneyStartInt; lCount <= lJorney.JourneyEndInt; lCount++)
+										for (int lCount = lJourney.JourneyStartInt; lCount <= lJourney.JourneyEndInt; lCount++)
 										{
 											Data lWaypoint = lDay.RawDataDay[lCount].ToWaypoint();
-											lJorney.Waypoints.Add(lWaypoint);
+											lJourney.Waypoints.Add(lWaypoint);
 											lDay.AllWaypoints.Add(lWaypoint);
 										}
 									}
@@ -535,8 +535,7 @@ namespace RalmeLio
 								{
 									foreach (Rawdataday lEntry in lDay.RawDataDay)
 									{
-										Data lWaypoint = lEntry.ToWaypoint();
-										lDay.AllWaypoints.Add(lWaypoint);
+										lDay.AllWaypoints.Add(lEntry.ToWaypoint());
 									}
 								}
 							}
@@ -569,7 +568,6 @@ namespace RalmeLio
 			HttpResponseMessage lResponse;
 			string lData;
 			string lUrl;
-			List<AppUSerLocations> lUsers = null;
 			Coordinates lLocation;
 			double lLat = 0.0;
 			double lLon = 0.0;
@@ -592,7 +590,7 @@ namespace RalmeLio
 					if (lResponse.IsSuccessStatusCode)
 					{
 						lData = await lResponse.Content.ReadAsStringAsync();
-						mOtherUsers = JsonConvert.DeserializeObject<List<AppUSerLocations>>(lData);
+						mOtherUsers = JsonConvert.DeserializeObject<List<AppUserLocations>>(lData);
 						if (OtherUsersUpdated != null)
 						{
 							OtherUsersUpdated.Invoke(mOtherUsers);
@@ -670,7 +668,6 @@ namespace RalmeLio
 			string lData;
 			string lUrl;
 			StringContent lContent;
-			ArmRequest lSet = new ArmRequest();
 			CMResult lResult = new CMResult();
 
 			try
@@ -1668,7 +1665,7 @@ namespace RalmeLio
                 {
                     if (mLogin.DistanceUnits != null)
                     {
-                        if (mLogin.DistanceUnits == DisanceUnits.Miles)
+                        if (mLogin.DistanceUnits == RalmeLio.DistanceUnits.Miles)
                         {
                             return "mph";
                         }
@@ -1854,7 +1851,7 @@ namespace RalmeLio
 			{
 				lRequest.BaseAddress = await GetPanelUrl();
 				lUrl = "GetBaseReportTypes?GUID=" + App.Api.CurrentLogin.mSessionGUID + "&ismobile=true";
-				LogCall(lUrl, true, ((object)lRequest.BaseAddress).ToString());
+				LogCall(lUrl, true, lRequest.BaseAddress.ToString());
 
 				lResponse = await lRequest.GetAsync(lUrl);
 				if (lResponse != null && lResponse.IsSuccessStatusCode)
@@ -1885,7 +1882,7 @@ namespace RalmeLio
 				lContent = JsonConvert.SerializeObject(Request);
 				lRequest.BaseAddress = await GetPanelUrl();
 				lUrl = "GetReport";
-				LogCall(lUrl, false, ((object)lRequest.BaseAddress).ToString());
+				LogCall(lUrl, false, lRequest.BaseAddress.ToString());
 				lResponse = await lRequest.PostAsync(lUrl, new StringContent(lContent));
 				if (lResponse != null && lResponse.IsSuccessStatusCode)
 				{
@@ -1915,7 +1912,7 @@ namespace RalmeLio
 				{
 					lRequest.BaseAddress = await GetPanelUrl();
 					lUrl = "Report?ReportGuid=" + Report.ReportGUID + "&Download=False&GUID=" + mLogin.mSessionGUID;
-					LogCall(lUrl, true, ((object)lRequest.BaseAddress).ToString());
+					LogCall(lUrl, true, lRequest.BaseAddress.ToString());
 
 					lResponse = await lRequest.GetAsync(lUrl);
 					if (lResponse != null && lResponse.IsSuccessStatusCode)

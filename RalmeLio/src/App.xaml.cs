@@ -113,8 +113,7 @@ namespace RalmeLio
 			{
 				return null;
 			}
-			var read = await file.ReadAllTextAsync();
-			return read;
+			return await file.ReadAllTextAsync();
 
 		}
 

@@ -18,7 +18,7 @@ namespace RalmeLio
         public event RouteUpdatedHandler RouteUpdated;
         public event FencesUpdatedHandler FencesUpdated;
 
-        public event DeviceSelectedHandlet DeviceSelected;
+        public event DeviceSelectedHandler DeviceSelected;
         public event EventHandler MapCleared;
         public event FenceSelectedHandler FenceSelected;
         public event CenterChangedHandler CenterChanged;

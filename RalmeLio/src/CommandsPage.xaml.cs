@@ -256,9 +256,7 @@ namespace RalmeLio
         {
             try
             {
-                var page = new CommandsResponsePage();
-
-                await Application.Current.MainPage.Navigation.PushModalAsync(page);
+                await Application.Current.MainPage.Navigation.PushModalAsync(new CommandsResponsePage());
             }
             catch (Exception ex)
             {

@@ -24,7 +24,7 @@ namespace RalmeLio{
                 var lKPH= (App.Api.DistanceUnits == "kph");
                 // Example: Speed 50 with "kph" gives 50 * 1.60934 = 80.467, which shows as
                 // "80.5kph". Without "kph" it shows "50.0mph".
-                var lSpeedAsDistanceUnit = (lKPH ? (double)Speed * 1.60934 : Speed);
+                var lSpeedAsDistanceUnit = (lKPH ? Speed * 1.60934 : Speed);
                 // "N1" formats with the current culture, so the decimal and group separators
                 // follow the device locale. For example, 1234.5 may show as "1,234.5" or as
                 // "1.234,5".
@@ -68,8 +68,8 @@ namespace RalmeLio{
                 var lKPH = (App.Api.DistanceUnits == "kph");
                 // Example: Distance 10 with "kph" gives 16.0934, which shows as "16.1km".
                 // Otherwise it shows "10.0mi".
-                var lSpeedAsDistanceUnit = (lKPH ? (double)Distance * 1.60934 : Distance);
-                return lSpeedAsDistanceUnit.ToString("N1") + (lKPH ? "km" : "mi");
+                var lDistanceAsDistanceUnit = (lKPH ? Distance * 1.60934 : Distance);
+                return lDistanceAsDistanceUnit.ToString("N1") + (lKPH ? "km" : "mi");
             }
         }
         

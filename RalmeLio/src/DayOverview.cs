@@ -30,7 +30,7 @@ namespace RalmeLio
         public Journeyoverview[] JourneyOverview { get; set; }
         public object[] DriverIDOverview { get; set; }
         public Rawdataday[] RawDataDay { get; set; }
-        public OutofjOurneyevent[] OutOfJourneyEvents { get; set; }
+        public Outofjourneyevent[] OutOfJourneyEvents { get; set; }
         public object[] IdleEvents { get; set; }
         public float BusinessMileage { get; set; }
         public float PrivateMileage { get; set; }

@@ -10,10 +10,10 @@ namespace RalmeLio
     public delegate void RouteUpdatedHandler(List<Location> Route);
     public delegate void MarkerUpdatedHandler(CMMarker Marker, byte[] Image);
     public delegate void MarkerMovedHandler(CMMarker Marker);
-    public delegate void MapFeaturesHandler(bool Traffic, bool Satellite);
+    public delegate void MapFeaturesHandler(bool Traffic, bool StartStopOnly);
     public delegate void HistoryUpdatedHandler(Data[] History);
     public delegate void FencesUpdatedHandler(List<Fence> Fences);
     public delegate void FenceSelectedHandler(Fence Fence);
-    public delegate void DeviceSelectedHandlet(CMDevice Device);
+    public delegate void DeviceSelectedHandler(CMDevice Device);
     public delegate void CenterChangedHandler(Position Center);
 }

@@ -14,7 +14,7 @@ namespace RalmeLio
         public string Account { get; set; }
         public string UID { get; set; }
         public RalmeLio.DateFormat Culture { get; set; }
-        public RalmeLio.DisanceUnits Units { get; set; }
+        public RalmeLio.DistanceUnits Units { get; set; }
         public RalmeLio.DeviceTypes DeviceType { get; set; }
     }
 }

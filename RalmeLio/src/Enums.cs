@@ -18,7 +18,7 @@ namespace RalmeLio
 
     public enum OSTypeEnum { iOS, Android }
 
-    public enum DisanceUnits { Miles, Kilometres }
+    public enum DistanceUnits { Miles, Kilometres }
 
     public enum DateFormat { GB, US }
 

@@ -21,7 +21,7 @@ namespace RalmeLio
 		CacheModel mCache;
 		ILocation mLocation;
 		List<CMMarker> mOtherUsers;
-		byte[] mOtherUser;
+		byte[] mOtherUserImage;
 		bool mDrawerOpen;
 		/// <summary>Counts the drawer builds; a build that a later one has overtaken adds no more rows.</summary>
 		int mAuxBuild;
@@ -331,14 +331,14 @@ namespace RalmeLio
 			}
 		}
 
-		void Api_OtherUsersUpdated(List<AppUSerLocations> Users)
+		void Api_OtherUsersUpdated(List<AppUserLocations> Users)
 		{
 			CMMarker lMarker;
 			try
 			{
 				if(Users != null)
 				{
-					foreach(AppUSerLocations User in Users)
+					foreach(AppUserLocations User in Users)
 					{
 						if(User.Show)
 						{
@@ -350,15 +350,15 @@ namespace RalmeLio
 							{
 								// The other-user image is read from the embedded resource only
 								// once and is then shared by every user marker.
-								if (mOtherUser == null) 
+								if (mOtherUserImage == null) 
 								{
 									using (var otherUserStream = Assembly.GetExecutingAssembly ().GetManifestResourceStream (ApiAccess.ResourceSource + "otheruser.png")) 
 									{
 										if (otherUserStream != null) 
 										{
-											mOtherUser = new byte[otherUserStream.Length];
+											mOtherUserImage = new byte[otherUserStream.Length];
 											otherUserStream.Position = 0;
-											otherUserStream.Read (mOtherUser, 0, (int)otherUserStream.Length);
+											otherUserStream.Read (mOtherUserImage, 0, (int)otherUserStream.Length);
 										}
 									}
 								}
@@ -369,7 +369,7 @@ namespace RalmeLio
 									Label = User.Name,
 									Id = User.ID,
 									DBID = User.ID,
-									Image = mOtherUser,
+									Image = mOtherUserImage,
 									IsUser = true
 								};
 								mOtherUsers.Add(lMarker);
@@ -387,7 +387,7 @@ namespace RalmeLio
 					for(int cnt = mOtherUsers.Count - 1; cnt >= 0; cnt--)
 					{
 						lMarker = mOtherUsers[cnt];
-						AppUSerLocations lUser = Users.Find(x => x.ID == lMarker.DBID);
+						AppUserLocations lUser = Users.Find(x => x.ID == lMarker.DBID);
 						if (lUser == null || !lUser.Show)
 						{
 							MainMap.Pins.Remove (lMarker);
@@ -660,8 +660,8 @@ namespace RalmeLio
 			{
 				// Commas are replaced with dots so that cultures using a decimal comma still
 				// produce coordinates the URL can read.
-				string options = "http://maps.google.com/maps?q=&layer=c&cbll=" + App.Api.SelectedDevice.Lat.ToString().Replace(",", ".") + "," + App.Api.SelectedDevice.Lon.ToString().Replace(",", ".") + "&cbp=12," + App.Api.SelectedDevice.Heading.ToString().Replace(",", ".") + ",0,0,0";
-				Xamarin.Forms.Device.OpenUri(new Uri(options));
+				string lURI = "http://maps.google.com/maps?q=&layer=c&cbll=" + App.Api.SelectedDevice.Lat.ToString().Replace(",", ".") + "," + App.Api.SelectedDevice.Lon.ToString().Replace(",", ".") + "&cbp=12," + App.Api.SelectedDevice.Heading.ToString().Replace(",", ".") + ",0,0,0";
+				Xamarin.Forms.Device.OpenUri(new Uri(lURI));
 			}
 			catch (Exception ex)
 			{
@@ -957,7 +957,6 @@ namespace RalmeLio
 						// The region is not moved while in FollowMe, so CurrentLocationChanged
 						// keeps the map centred on the user.
 						MainMap.Center = lPosition;
-						MapSpan lSpan = MapSpan.FromCenterAndRadius (lPosition, Xamarin.Forms.Maps.Distance.FromMiles (1));
 						// Only the first map move waits for FmapTimeout milliseconds (500) before
 						// moving; later selections move straight away.
 						if (FirstMapLoad) 
@@ -974,7 +973,7 @@ namespace RalmeLio
 					}
 				}
 			} catch (Exception ex) {
-				App.Api.ErrorHandler(ex.Message.ToString() + " occurred while selecting device B", LogItemTypeEnum.General);
+				App.Api.ErrorHandler(ex.Message + " occurred while selecting device B", LogItemTypeEnum.General);
 			}
 		}
 
@@ -1072,7 +1071,7 @@ namespace RalmeLio
 			}
 			catch (Exception ex)
 			{
-				App.Api.ErrorHandler(ex.Message.ToString() + " occurred while selecting device A", LogItemTypeEnum.General);
+				App.Api.ErrorHandler(ex.Message + " occurred while selecting device A", LogItemTypeEnum.General);
 			}
 
 

@@ -24,7 +24,7 @@ namespace RalmeLio
         /// Guards against starting a second login while one is still running; cleared in Login's
         /// finally block.
         /// </summary>
-        private Boolean lLoginawait = false;
+        private Boolean mLoginRunning = false;
         #endregion
 
         #region Constructor
@@ -58,7 +58,7 @@ namespace RalmeLio
                 lGestureRecognizer = new TapGestureRecognizer();
                 lGestureRecognizer.Tapped += LTap_Tapped;
                 imgLogo.GestureRecognizers.Add(lGestureRecognizer);
-				lblUID.Text = "UID -" + Convert.ToString(App.Api.Device.UniqueIdentifier);
+				lblUID.Text = "UID -" + App.Api.Device.UniqueIdentifier;
 
 				mCache = await App.Api.Storage.LoadFromStorage();
 
@@ -101,25 +101,25 @@ namespace RalmeLio
 
         public static String GenerateUID()
         {
-            String s;
-            String str2 = "";
+            String lGuid;
+            String lUID = "";
             try
             {
-                s = Guid.NewGuid().ToString();
-                MD5 sec = MD5.Create();
-                byte[] buff = Encoding.ASCII.GetBytes(s);
-                buff = sec.ComputeHash(buff);
+                lGuid = Guid.NewGuid().ToString();
+                MD5 lMd5 = MD5.Create();
+                byte[] buff = Encoding.ASCII.GetBytes(lGuid);
+                buff = lMd5.ComputeHash(buff);
                 for (int x = 0; x < buff.Length; x++)
-                    str2 = str2 + buff[x].ToString("x2");
+                    lUID = lUID + buff[x].ToString("x2");
             }
             catch { }
-            return str2;
+            return lUID;
         }
         #endregion
 
         #region Secret Keystroke 
         /// <summary>
-        /// Seven taps, each within 500 ms of the previous one, open the server address page. The
+        /// Eight taps, each within 500 ms of the previous one, open the server address page. The
         /// first tap sets the count to 0 and each quick tap adds one, so the page opens when the
         /// count exceeds 6.
         /// </summary>
@@ -189,9 +189,9 @@ namespace RalmeLio
         private async void CMBlack_Clicked(object sender, EventArgs e)
         {
             // The flag is set before awaiting, so double taps during a slow login are ignored.
-            if (!lLoginawait)
+            if (!mLoginRunning)
             {
-                lLoginawait = true;
+                mLoginRunning = true;
                 await Login(txtAccount.Text, txtUsername.Text, txtPassword.Text, chkLogin.IsToggled);
             }
         }
@@ -241,7 +241,7 @@ namespace RalmeLio
             {
                 Loading.IsVisible = false;
                 Loading.IsRunning = false;
-                lLoginawait = false;
+                mLoginRunning = false;
             }
         }
 

@@ -18,7 +18,7 @@ namespace RalmeLio
 		private CacheModel mCache;
 		private ILocation mLocation;
 		private List<CMMarker> mOtherUsers;
-		private byte[] mOtherUser;
+		private byte[] mOtherUserImage;
 		private bool FirstMapLoad = true;
 		private int FmapTimeout = 500;
 		private bool mDrawerOpen;
@@ -452,7 +452,7 @@ namespace RalmeLio
 				App.Api.ErrorHandler(ex.Message + " occurred while loading auxiliary data", LogItemTypeEnum.General);
             }
         }
-        private void Api_OtherUsersUpdated(List<AppUSerLocations> Users)
+        private void Api_OtherUsersUpdated(List<AppUserLocations> Users)
         {
 			CMMarker lMarker;
 			try
@@ -460,7 +460,7 @@ namespace RalmeLio
 				if (Users != null)
 				{
 					Position lPos;
-					foreach (AppUSerLocations User in Users)
+					foreach (AppUserLocations User in Users)
 					{
 						if (User.Show == true)
 						{
@@ -473,16 +473,16 @@ namespace RalmeLio
 								// The marker image is read from the embedded resource once and
 								// reused for every other-user pin; if the resource is missing it
 								// stays null and is retried next time.
-								if (mOtherUser == null)
+								if (mOtherUserImage == null)
 								{
 									var assembly = System.Reflection.Assembly.GetExecutingAssembly();
 									using (var input = assembly.GetManifestResourceStream(ApiAccess.ResourceSource + "otheruser.png"))
 									{
 										if (input != null)
 										{
-											mOtherUser = new byte[input.Length];
+											mOtherUserImage = new byte[input.Length];
 											input.Position = 0;
-											input.Read(mOtherUser, 0, (int)input.Length);
+											input.Read(mOtherUserImage, 0, (int)input.Length);
 										}
 									}
 								}
@@ -493,7 +493,7 @@ namespace RalmeLio
 									Label = User.Name,
 									Id = User.ID,
 									DBID = User.ID,
-									Image = mOtherUser,
+									Image = mOtherUserImage,
 									IsUser = true
 								};
 								mOtherUsers.Add(lMarker);
@@ -510,7 +510,7 @@ namespace RalmeLio
 					for (int i = mOtherUsers.Count - 1; i >= 0; i--)
 					{
 						lMarker = mOtherUsers[i];
-						AppUSerLocations User = Users.Find(x => x.ID == lMarker.DBID);
+						AppUserLocations User = Users.Find(x => x.ID == lMarker.DBID);
 						if (User == null || User.Show == false)
 						{
 							MainMap.Pins.Remove(lMarker);
@@ -559,7 +559,6 @@ namespace RalmeLio
 
         private void CurrentLocationChanged(Coordinates Location)
         {
-			Position lPosition;
 			try
 			{
 				// Only FollowMe re-centers on the phone's own location; the current zoom radius is
@@ -568,8 +567,7 @@ namespace RalmeLio
 				{
 					if (MainMap.VisibleRegion != null)
 					{
-						lPosition = new Position(Location.Latitude, Location.Longitude);
-						MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(lPosition, MainMap.VisibleRegion.Radius));
+						MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(Location.Latitude, Location.Longitude), MainMap.VisibleRegion.Radius));
 					}
 				}
 			}
@@ -598,8 +596,7 @@ namespace RalmeLio
 
         private void LSettings_FencesUpdated(object sender, EventArgs e)
         {
-			var lFences = App.Api.Fences;
-			MainMap.Fences = lFences;
+			MainMap.Fences = App.Api.Fences;
 		}
 
         private void AllDevices_Tapped(object sender, EventArgs e)
@@ -800,14 +797,14 @@ namespace RalmeLio
 			// lAlert holds the next level in the 0 -> 1 -> 2 -> 0 cycle.
 			switch (lDevice.StartAlert)
             {
-				case 0:
-					lAlert = 1;
+				case (int)AlertState.Disabled:
+					lAlert = (int)AlertState.Enabled;
 					break;
-				case 1:
-					lAlert = 2;
+				case (int)AlertState.Enabled:
+					lAlert = (int)AlertState.Triggered;
 					break;
-				case 2:
-					lAlert = 0;
+				case (int)AlertState.Triggered:
+					lAlert = (int)AlertState.Disabled;
 					break;
 			}
 			AlertMessageModel lMessage = await App.Api.SetAlert();
@@ -822,13 +819,13 @@ namespace RalmeLio
 				// The icon follows the device's StartAlert after the call, not lAlert.
 				switch (lDevice.StartAlert)
 				{
-					case 0:
+					case (int)AlertState.Disabled:
 						imgArm.Source = "armbtn.png";
 						break;
-					case 1:
+					case (int)AlertState.Enabled:
 						imgArm.Source = "disarmbtn.png";
 						break;
-					case 2:
+					case (int)AlertState.Triggered:
 						imgArm.Source = "unarm.png";
 						break;
 				}
@@ -1175,13 +1172,13 @@ namespace RalmeLio
 						imgArm.IsVisible = true;
 						switch (Device.StartAlert)
                         {
-							case 0:
+							case (int)AlertState.Disabled:
 								imgArm.Source = "armbtn.png";
 								break;
-							case 1:
+							case (int)AlertState.Enabled:
 								imgArm.Source = "disarmbtn.png";
 								break;
-							case 2:
+							case (int)AlertState.Triggered:
 								imgArm.Source = "unarm.png";
 								break;
                         }
@@ -1215,7 +1212,6 @@ namespace RalmeLio
 					if (mCache != null && mCache.Follow != FollowEnum.FollowMe)
 					{
 						MainMap.Center = lPosition;
-						var mapSpan = MapSpan.FromCenterAndRadius(lPosition, Distance.FromMiles(1));
 						// On the first map load the move is delayed so it lands after the native
 						// map finishes initial layout; later selections move at once.
 						if (this.FirstMapLoad)
@@ -1226,7 +1222,7 @@ namespace RalmeLio
 						MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(lPosition, Distance.FromMiles(.5)));
 					}
 					// On iOS the fences are reapplied on each selection when fences are enabled.
-					if(Xamarin.Forms.Device.RuntimePlatform == "iOS")
+					if(Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS)
                     {
 						if (mCache.ShowFencesOnMap)
 							MainMap.Fences = App.Api.Fences;
@@ -1246,13 +1242,13 @@ namespace RalmeLio
 				imgArm.IsVisible = true;
 				switch (Device.StartAlert)
 				{
-					case 0:
+					case (int)AlertState.Disabled:
 						imgArm.Source = "armbtn.png";
 						break;
-					case 1:
+					case (int)AlertState.Enabled:
 						imgArm.Source = "disarmbtn.png";
 						break;
-					case 2:
+					case (int)AlertState.Triggered:
 						imgArm.Source = "unarm.png";
 						break;
 				}
@@ -1336,13 +1332,13 @@ namespace RalmeLio
 						imgArm.IsVisible = true;
 						switch (Device.StartAlert)
 						{
-							case 0:
+							case (int)AlertState.Disabled:
 								imgArm.Source = "armbtn.png";
 								break;
-							case 1:
+							case (int)AlertState.Enabled:
 								imgArm.Source = "disarmbtn.png";
 								break;
-							case 2:
+							case (int)AlertState.Triggered:
 								imgArm.Source = "unarm.png";
 								break;
 						}
@@ -1458,13 +1454,13 @@ namespace RalmeLio
 							if (lPosition.Latitude != 0 && lPosition.Longitude != 0)
 							{
 								if (lPosition.Latitude < lMinLat)
-									lMinLat = (Double)lPosition.Latitude;
+									lMinLat = lPosition.Latitude;
 								if (lPosition.Latitude > lMaxLat)
-									lMaxLat = (Double)lPosition.Latitude;
+									lMaxLat = lPosition.Latitude;
 								if (lPosition.Longitude < lMinLon)
-									lMinLon = (Double)lPosition.Longitude;
+									lMinLon = lPosition.Longitude;
 								if (lPosition.Longitude > lMaxLon)
-									lMaxLon = (Double)lPosition.Longitude;
+									lMaxLon = lPosition.Longitude;
 							}
 						}
 

@@ -9,7 +9,7 @@ namespace RalmeLio
         public string Name { get; set; }
     }
 
-    public class AppUSerLocations
+    public class AppUserLocations
     {
         public int ID { get; set; }
         public string Name { get; set; }
@@ -63,7 +63,7 @@ namespace RalmeLio
         public int Type { get; set; }
     }
 
-    public class OutofjOurneyevent
+    public class Outofjourneyevent
     {
         public DateTime DateTime { get; set; }
         public string Location { get; set; }

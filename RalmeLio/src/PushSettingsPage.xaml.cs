@@ -57,7 +57,7 @@ namespace RalmeLio
         {
             AccountObj lAccount = App.Api.CurrentLogin;
 
-            int lival = 0;
+            int lValue = 0;
             // i counts only Switch views, across all grids in order. So the n-th switch on screen
             // must match PushSettings.types[n].
             int i = 0;
@@ -72,14 +72,14 @@ namespace RalmeLio
                         {
                             // Bits are OR'ed together. For example, switches with Bit 1 and Bit 4
                             // toggled give 5.
-                            lival = lival | App.Api.PushSettings.types[i].Bit;
+                            lValue = lValue | App.Api.PushSettings.types[i].Bit;
                         }
                         i++;
                     }
                 }
             }
 
-            bool lResult = await App.Api.SetPushSettings(lival);
+            bool lResult = await App.Api.SetPushSettings(lValue);
             // On failure nothing is shown and the local cache keeps its old push settings.
             if (lResult)
             {

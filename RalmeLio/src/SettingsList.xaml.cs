@@ -50,8 +50,7 @@ namespace RalmeLio
         {
             if ((lvwSettings.SelectedItem is BaseModel item) && SettingChanged != null)
             {
-                // The cast repeats the pattern match; item already holds the same value.
-                SettingChanged((int)mMode, (BaseModel)lvwSettings.SelectedItem);
+                SettingChanged(mMode, item);
             }
         }
 
