@@ -307,8 +307,8 @@ namespace Xamarin.Forms.Platform.Android
 	{
 		public static global::Android.Graphics.Color ToAndroid(this Color self)
 		{
-			int c(double v) => (int)Math.Round(255 * Math.Max(0, Math.Min(1, v)));
-			return new global::Android.Graphics.Color(c(self.R), c(self.G), c(self.B), c(self.A));
+			int Channel(double v) => (int)Math.Round(255 * Math.Max(0, Math.Min(1, v)));
+			return new global::Android.Graphics.Color(Channel(self.R), Channel(self.G), Channel(self.B), Channel(self.A));
 		}
 	}
 }

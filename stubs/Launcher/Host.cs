@@ -129,7 +129,7 @@ namespace Launcher
 			string answer;
 			try
 			{
-				answer = Words(command.Trim(), out var rest).ToLowerInvariant() == "wait"
+				answer = FirstWord(command.Trim(), out var rest).ToLowerInvariant() == "wait"
 					? Wait(rest)
 					: OnMain(() => Execute(command.Trim()));
 			}
@@ -168,7 +168,7 @@ namespace Launcher
 
 		string Execute(string command)
 		{
-			var verb = Words(command, out var rest).ToLowerInvariant();
+			var verb = FirstWord(command, out var rest).ToLowerInvariant();
 			switch (verb)
 			{
 				case "screen":
@@ -186,12 +186,12 @@ namespace Launcher
 				}
 				case "type":
 				{
-					var name = Words(rest, out var value);
+					var name = FirstWord(rest, out var value);
 					return TypeText(name, Unquote(value));
 				}
 				case "pick":
 				{
-					var name = Words(rest, out var item);
+					var name = FirstWord(rest, out var item);
 					return Pick(name, Unquote(item));
 				}
 				case "back":
@@ -733,7 +733,7 @@ namespace Launcher
 		}
 
 		/// <summary>The first word (or "quoted words") of the line; the rest goes to <paramref name="rest"/>.</summary>
-		static string Words(string line, out string rest)
+		static string FirstWord(string line, out string rest)
 		{
 			line = line.Trim();
 			int end;

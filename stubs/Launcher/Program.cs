@@ -1,5 +1,5 @@
 // The launcher, standing in for Android's start of the app: it starts the app, prints the screen, then runs
-// one command a line from stdin (tap, type, pick, back, alert, choose, geo, screen, quit) and prints the screen after each.
+// one command a line from stdin (tap, type, pick, back, alert, choose, geo, screen, wait, quit) and prints the screen after each.
 using System;
 
 namespace Launcher

@@ -18,7 +18,7 @@ namespace TrackingServer
     public static class Server
     {
         public const string DefaultUrl = "http://127.0.0.1:5080";
-        const string M = "/api/MobileApp/";
+        const string MobileApi = "/api/MobileApp/";
         const string Expired = "Your session has expired or is not valid. Please log in again.";
 
         /// <summary>Builds and starts a server with fresh state from the data file (default: data.json beside the binary).
@@ -43,9 +43,9 @@ namespace TrackingServer
             public HttpContext Http;
             public string Body;
             public Session Session;
-            public string Q(string key) => Http.Request.Query[key].ToString();
-            public int Int(string key) => int.TryParse(Q(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : int.MinValue;
-            public bool Bool(string key) => bool.TryParse(Q(key), out bool v) && v;
+            public string Query(string key) => Http.Request.Query[key].ToString();
+            public int Int(string key) => int.TryParse(Query(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : int.MinValue;
+            public bool Bool(string key) => bool.TryParse(Query(key), out bool v) && v;
             public string Base => Http.Request.Scheme + "://" + Http.Request.Host;
         }
 
@@ -63,7 +63,7 @@ namespace TrackingServer
                 lock (state)
                 {
                     Call call = new Call { Http = http, Body = body };
-                    if (auth && (call.Session = state.FindSession(call.Q("AccountID"), call.Q("SessionID"))) == null) return Text(401, Expired);
+                    if (auth && (call.Session = state.FindSession(call.Query("AccountID"), call.Query("SessionID"))) == null) return Text(StatusCodes.Status401Unauthorized, Expired);
                     return handler(call);
                 }
             });
@@ -73,12 +73,12 @@ namespace TrackingServer
         {
             JObject acc = s.Account;
 
-            Map(app, s, "GET", M + "Login", false, c =>
+            Map(app, s, "GET", MobileApi + "Login", false, c =>
             {
-                if (!Same(c.Q("AccountName"), (string)acc["AccountName"]) || !Same(c.Q("AccountUserName"), (string)acc["Username"]) ||
-                    c.Q("AccountPassword") != (string)acc["Password"])
+                if (!Same(c.Query("AccountName"), (string)acc["AccountName"]) || !Same(c.Query("AccountUserName"), (string)acc["Username"]) ||
+                    c.Query("AccountPassword") != (string)acc["Password"])
                 {
-                    return Text(401, "Invalid account name, user name or password.");
+                    return Text(StatusCodes.Status401Unauthorized, "Invalid account name, user name or password.");
                 }
                 Session session = s.NewSession();
                 JObject login = new JObject
@@ -93,14 +93,14 @@ namespace TrackingServer
                 return Json(login);
             });
 
-            Map(app, s, "POST", M + "UpdatePushToken", true, c => { s.PushTokens[c.Q("Serial")] = c.Q("PushToken"); return Json(true); });
+            Map(app, s, "POST", MobileApi + "UpdatePushToken", true, c => { s.PushTokens[c.Query("Serial")] = c.Query("PushToken"); return Json(true); });
 
-            Map(app, s, "GET", M + "GetDeviceData", true, c => Json(new JObject
+            Map(app, s, "GET", MobileApi + "GetDeviceData", true, c => Json(new JObject
             {
                 ["AccountID"] = s.AccountID, ["SessionID"] = c.Session.Id, ["Devices"] = new JArray(s.Devices.Select(s.LiveDevice))
             }));
 
-            Map(app, s, "POST", M + "ArmDevice", true, c =>
+            Map(app, s, "POST", MobileApi + "ArmDevice", true, c =>
             {
                 JObject dev = s.Device(c.Int("DBID"));
                 if (dev == null || !(bool)dev["ArmEnable"]) return Json(false);
@@ -108,7 +108,7 @@ namespace TrackingServer
                 return Json(true);
             });
 
-            Map(app, s, "POST", M + "SetStartAlert", true, c =>
+            Map(app, s, "POST", MobileApi + "SetStartAlert", true, c =>
             {
                 JObject dev = s.Device(c.Int("DevicedbId"));
                 if (dev == null) return Result(false, "Unknown device.");
@@ -117,12 +117,12 @@ namespace TrackingServer
                 return Result(true, (set ? "Start alert set for " : "Start alert cleared for ") + dev["Name"] + ".");
             });
 
-            Map(app, s, "GET", M + "GetHistory", true, c => History(s, c, (dev, date) => new JArray(s.Day(dev, date).Select(f => s.DataPoint(dev, f)))));
-            Map(app, s, "GET", M + "GetHistoryV2", true, c => History(s, c, (dev, date) => new JArray(s.DayOverview(dev, date))));
+            Map(app, s, "GET", MobileApi + "GetHistory", true, c => History(s, c, (dev, date) => new JArray(s.Day(dev, date).Select(f => s.DataPoint(dev, f)))));
+            Map(app, s, "GET", MobileApi + "GetHistoryV2", true, c => History(s, c, (dev, date) => new JArray(s.DayOverview(dev, date))));
 
-            Map(app, s, "GET", M + "GetOtherUsers", true, c =>
+            Map(app, s, "GET", MobileApi + "GetOtherUsers", true, c =>
             {
-                double[] me = LatLon(c.Q("Lat"), c.Q("Lon"));
+                double[] me = LatLon(c.Query("Lat"), c.Query("Lon"));
                 bool anywhere = me == null || (me[0] == 0 && me[1] == 0);
                 return Json(new JArray(acc["OtherUsers"].Select(u => new JObject
                 {
@@ -131,7 +131,7 @@ namespace TrackingServer
                 })));
             });
 
-            Map(app, s, "POST", M + "UpdateDevice", true, c =>
+            Map(app, s, "POST", MobileApi + "UpdateDevice", true, c =>
             {
                 JObject dev = s.Device(c.Int("DevicedbID"));
                 JObject settings = Parse(c.Body);
@@ -144,7 +144,7 @@ namespace TrackingServer
                 return Json(true);
             });
 
-            Map(app, s, "POST", M + "UpdateAccount", true, c =>
+            Map(app, s, "POST", MobileApi + "UpdateAccount", true, c =>
             {
                 JObject account = Parse(c.Body);
                 if (account == null) return Json(false);
@@ -155,17 +155,17 @@ namespace TrackingServer
                 return Json(true);
             });
 
-            Map(app, s, "POST", M + "ChangePassword", true, c =>
+            Map(app, s, "POST", MobileApi + "ChangePassword", true, c =>
             {
-                if (c.Q("OldPassword") != (string)acc["Password"] || string.IsNullOrEmpty(c.Q("NewPassword"))) return Json(false);
-                acc["Password"] = c.Q("NewPassword");
+                if (c.Query("OldPassword") != (string)acc["Password"] || string.IsNullOrEmpty(c.Query("NewPassword"))) return Json(false);
+                acc["Password"] = c.Query("NewPassword");
                 return Json(true);
             });
 
-            Map(app, s, "GET", M + "GetRouteV2", true, c =>
+            Map(app, s, "GET", MobileApi + "GetRouteV2", true, c =>
             {
-                double[] from = LatLon(c.Q("Start")), to = LatLon(c.Q("Finish"));
-                if (from == null || to == null) return Text(400, "Start and Finish must be given as latitude,longitude.");
+                double[] from = LatLon(c.Query("Start")), to = LatLon(c.Query("Finish"));
+                if (from == null || to == null) return Text(StatusCodes.Status400BadRequest, "Start and Finish must be given as latitude,longitude.");
                 int steps = (int)Math.Clamp(Math.Ceiling(State.Km(from[0], from[1], to[0], to[1]) / 0.2), 1, 100);
                 return Json(new JArray(Enumerable.Range(0, steps + 1).Select(i => new JObject
                 {
@@ -174,20 +174,20 @@ namespace TrackingServer
                 })));
             });
 
-            Map(app, s, "GET", M + "GetDeviceCommands", true, c =>
+            Map(app, s, "GET", MobileApi + "GetDeviceCommands", true, c =>
             {
                 JObject dev = s.Device(c.Int("DBID"));
-                return dev == null ? Text(404, "Unknown device.") : Json(s.CommandsFor(dev));
+                return dev == null ? Text(StatusCodes.Status404NotFound, "Unknown device.") : Json(s.CommandsFor(dev));
             });
 
-            Map(app, s, "POST", M + "SendCommand", true, c =>
+            Map(app, s, "POST", MobileApi + "SendCommand", true, c =>
             {
                 JObject dev = s.Device(c.Int("DBID"));
                 if (dev == null) return Result(false, "Unknown device.");
                 JToken command = s.CommandsFor(dev).FirstOrDefault(x => (int)x["CommandID"] == c.Int("CommandID"));
                 if (command == null) return Result(false, "This command is not available for " + dev["Name"] + ".");
                 string password = (string)dev["CommandPassword"];
-                if (!string.IsNullOrEmpty(password) && c.Q("CommandPassword") != password) return Result(false, (string)s.Texts["CommandPasswordIncorrectText"]);
+                if (!string.IsNullOrEmpty(password) && c.Query("CommandPassword") != password) return Result(false, (string)s.Texts["CommandPasswordIncorrectText"]);
                 string name = (string)command["CommandName"];
                 int id = (int)dev["dbID"];
                 if (!s.Sent.ContainsKey(id)) s.Sent[id] = new List<SentCommand>();
@@ -201,10 +201,10 @@ namespace TrackingServer
             });
 
             // Each sent command shows as sent (Status 1); after 3 s the tracker has it (Status 3) and its reply is listed too.
-            Map(app, s, "GET", M + "GetDeviceMessagingData", true, c =>
+            Map(app, s, "GET", MobileApi + "GetDeviceMessagingData", true, c =>
             {
                 JObject dev = s.Device(c.Int("AssetID"));
-                if (dev == null) return Text(404, "Unknown device.");
+                if (dev == null) return Text(StatusCodes.Status404NotFound, "Unknown device.");
                 JArray list = new JArray();
                 s.Sent.TryGetValue((int)dev["dbID"], out List<SentCommand> sent);
                 foreach (SentCommand cmd in (sent ?? new List<SentCommand>()).OrderByDescending(x => x.At))
@@ -217,10 +217,10 @@ namespace TrackingServer
             });
 
             // Camera channel Status: 1 = not streaming, 0 = streaming (started by CameraStreamStart).
-            Map(app, s, "GET", M + "CheckLiveView", true, c =>
+            Map(app, s, "GET", MobileApi + "CheckLiveView", true, c =>
             {
                 JObject dev = Camera(s, c.Int("AssetID"));
-                if (dev == null) return Text(404, "This device has no camera.");
+                if (dev == null) return Text(StatusCodes.Status404NotFound, "This device has no camera.");
                 int id = (int)dev["dbID"];
                 return Json(new JObject
                 {
@@ -234,7 +234,7 @@ namespace TrackingServer
                 });
             });
 
-            Map(app, s, "POST", M + "CameraStreamStart", true, c =>
+            Map(app, s, "POST", MobileApi + "CameraStreamStart", true, c =>
             {
                 JObject dev = Camera(s, c.Int("AssetID"));
                 if (dev == null || !dev["Sim"]["Cameras"].Any(cam => (int)cam["CamID"] == c.Int("CamID"))) return Json(false);
@@ -244,20 +244,20 @@ namespace TrackingServer
                 return Json(true);
             });
 
-            Map(app, s, "POST", M + "RequestCameraViewURL", true, c =>
+            Map(app, s, "POST", MobileApi + "RequestCameraViewURL", true, c =>
             {
                 JObject dev = Camera(s, c.Int("AssetID"));
-                return dev == null ? Text(404, "This device has no camera.") : Json(c.Base + "/" + dev["Sim"]["StreamUrl"] + "?os=" + c.Int("OS"));
+                return dev == null ? Text(StatusCodes.Status404NotFound, "This device has no camera.") : Json(c.Base + "/" + dev["Sim"]["StreamUrl"] + "?os=" + c.Int("OS"));
             });
 
-            Map(app, s, "GET", M + "GetFences", true, c => Json(s.Fences));
+            Map(app, s, "GET", MobileApi + "GetFences", true, c => Json(s.Fences));
 
             // fencesettings.Radiusmi carries the app's radius in km; -99 means delete. ZoneSettings: 1 = alert on entry, 2 = on exit.
-            Map(app, s, "POST", M + "UpdateFence", false, c =>
+            Map(app, s, "POST", MobileApi + "UpdateFence", false, c =>
             {
                 JObject request = Parse(c.Body);
-                if (request == null || request["fencesettings"] is not JObject fs) return Text(400, "A PutFencesRequest with fencesettings is expected.");
-                if (s.FindSession((string)request["AccountID"], (string)request["SessionID"]) == null) return Text(401, Expired);
+                if (request == null || request["fencesettings"] is not JObject fs) return Text(StatusCodes.Status400BadRequest, "A PutFencesRequest with fencesettings is expected.");
+                if (s.FindSession((string)request["AccountID"], (string)request["SessionID"]) == null) return Text(StatusCodes.Status401Unauthorized, Expired);
                 int? id = fs["ID"]?.Type == JTokenType.Integer ? (int?)fs["ID"] : null;
                 JObject fence = id == null ? null : s.Fences.FirstOrDefault(f => (int)f["DBID"] == id);
                 if ((double?)fs["Radiusmi"] == -99) return Json(fence != null && s.Fences.Remove(fence));
@@ -278,11 +278,11 @@ namespace TrackingServer
                 return Json(true);
             });
 
-            Map(app, s, "GET", M + "GetFenceAlerts", true, c => Json(s.FenceBreaches(DateTime.Today.AddDays(-1), DateTime.Today)));
+            Map(app, s, "GET", MobileApi + "GetFenceAlerts", true, c => Json(s.FenceBreaches(DateTime.Today.AddDays(-1), DateTime.Today)));
 
-            Map(app, s, "GET", M + "Search", true, c =>
+            Map(app, s, "GET", MobileApi + "Search", true, c =>
             {
-                string value = c.Q("Value").Trim();
+                string value = c.Query("Value").Trim();
                 string[] words = value.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
                 JToken hit = words.Length == 0 ? null : s.Addresses.FirstOrDefault(a =>
                     words.All(w => ((string)a["Address"]).Contains(w, StringComparison.OrdinalIgnoreCase)));
@@ -293,23 +293,23 @@ namespace TrackingServer
                 return Json(new JObject { ["Source"] = 1, ["Lat"] = hit["Lat"], ["Lon"] = hit["Lon"], ["Address"] = hit["Address"], ["Success"] = true, ["ResponseData"] = hit["Address"] });
             });
 
-            Map(app, s, "GET", M + "GetPushInfo", true, c => Json(new JObject
+            Map(app, s, "GET", MobileApi + "GetPushInfo", true, c => Json(new JObject
             {
                 ["types"] = acc["PushTypes"].DeepClone(),
-                ["Value"] = s.PushValues.TryGetValue(c.Q("Serial"), out int value) ? value : (int)acc["PushValue"]
+                ["Value"] = s.PushValues.TryGetValue(c.Query("Serial"), out int value) ? value : (int)acc["PushValue"]
             }));
 
-            Map(app, s, "POST", M + "SavePushSettings", true, c =>
+            Map(app, s, "POST", MobileApi + "SavePushSettings", true, c =>
             {
                 int value = c.Int("Value");
                 if (value < 0) return Json(false);
-                s.PushValues[c.Q("Serial")] = value;
+                s.PushValues[c.Query("Serial")] = value;
                 return Json(true);
             });
 
-            Map(app, s, "POST", M + "TachoCheck", true, c =>
+            Map(app, s, "POST", MobileApi + "TachoCheck", true, c =>
             {
-                string search = c.Q("search").Replace(" ", "");
+                string search = c.Query("search").Replace(" ", "");
                 if (search.Length == 0) return Json("Please enter a tachograph card number.");
                 JToken card = acc["TachoCards"].FirstOrDefault(x => ((string)x["Serial"]).Contains(search, StringComparison.OrdinalIgnoreCase));
                 if (card == null) return Json("No tachograph card matching '" + search + "' was found.");
@@ -319,21 +319,21 @@ namespace TrackingServer
 
             // The tracking panel (TrackingPanelUrl): report types, report requests and the report PDFs, authorised by the login's session GUID.
             Map(app, s, "GET", "/tracking/GetBaseReportTypes", false, c =>
-                s.FindByGuid(c.Q("GUID")) == null ? Text(401, Expired) : Json(acc["Reports"]));
+                s.FindByGuid(c.Query("GUID")) == null ? Text(StatusCodes.Status401Unauthorized, Expired) : Json(acc["Reports"]));
 
             Map(app, s, "POST", "/tracking/GetReport", false, c =>
             {
                 JObject request = Parse(c.Body);
                 Session session = s.FindByGuid((string)request?["GUID"]);
-                if (session == null) return Text(401, Expired);
+                if (session == null) return Text(StatusCodes.Status401Unauthorized, Expired);
                 return Json(Reports.Make(s, session, request));
             });
 
             Map(app, s, "GET", "/tracking/Report", false, c =>
             {
-                Session session = s.FindByGuid(c.Q("GUID"));
-                if (session == null) return Text(401, Expired);
-                if (!s.Reports.TryGetValue(c.Q("ReportGuid"), out var report) || report.Owner != session.Guid) return Text(404, "Unknown report.");
+                Session session = s.FindByGuid(c.Query("GUID"));
+                if (session == null) return Text(StatusCodes.Status401Unauthorized, Expired);
+                if (!s.Reports.TryGetValue(c.Query("ReportGuid"), out var report) || report.Owner != session.Guid) return Text(StatusCodes.Status404NotFound, "Unknown report.");
                 return c.Bool("Download") ? Results.File(report.Pdf, "application/pdf", "report.pdf") : Results.Bytes(report.Pdf, "application/pdf");
             });
 
@@ -341,7 +341,7 @@ namespace TrackingServer
             Map(app, s, "GET", "/stream/{id:int}/{cam:int?}", false, c =>
             {
                 JObject dev = Camera(s, int.Parse((string)c.Http.Request.RouteValues["id"]));
-                if (dev == null) return Text(404, "No camera here.");
+                if (dev == null) return Text(StatusCodes.Status404NotFound, "No camera here.");
                 string cam = c.Http.Request.RouteValues["cam"] as string;
                 string channels = string.Join("", dev["Sim"]["Cameras"].Where(x => cam == null || x["CamID"].ToString() == cam)
                     .Select(x => "<li>" + WebUtility.HtmlEncode((string)x["Name"]) + "</li>"));
@@ -353,14 +353,14 @@ namespace TrackingServer
             app.MapGet("/icons/{**path}", () => Results.Bytes(Files.BlankPng, "image/png"));
             app.MapFallback((HttpContext http) => http.Request.Path.Value.EndsWith(".png", StringComparison.OrdinalIgnoreCase)
                 ? Results.Bytes(Files.BlankPng, "image/png")
-                : Text(404, "The tracking server stand-in has no " + http.Request.Method + " " + http.Request.Path + "."));
+                : Text(StatusCodes.Status404NotFound, "The tracking server stand-in has no " + http.Request.Method + " " + http.Request.Path + "."));
         }
 
         static IResult History(State s, Call c, Func<JObject, DateTime, JArray> make)
         {
             JObject dev = s.Device(c.Int("DevicedbId"));
-            if (dev == null) return Text(404, "Unknown device.");
-            if (!DateTime.TryParseExact(c.Q("Date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date)) return Text(400, "Date must be yyyy-MM-dd.");
+            if (dev == null) return Text(StatusCodes.Status404NotFound, "Unknown device.");
+            if (!DateTime.TryParseExact(c.Query("Date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date)) return Text(StatusCodes.Status400BadRequest, "Date must be yyyy-MM-dd.");
             return Json(make(dev, date));
         }
 

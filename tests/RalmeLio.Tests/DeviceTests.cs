@@ -11,7 +11,7 @@ namespace RalmeLio.Tests
     {
         static T View<T>(AppSession s, string name) where T : Element => s.Host.OnMain(() => s.Host.CurrentPage.FindByName<T>(name));
 
-        static string Rows(AppSession s) => string.Join(",", s.Host.OnMain(() => App.Api.Devices.Select(d => d.Name)));
+        static string DeviceNames(AppSession s) => string.Join(",", s.Host.OnMain(() => App.Api.Devices.Select(d => d.Name)));
 
         [Fact]
         public void DeviceSettingsSaveANewNameThatTheListShowsAfterTheRefresh()
@@ -35,7 +35,7 @@ namespace RalmeLio.Tests
             s.Run("wait 6");
             Assert.NotEqual(before, s.Host.OnMain(() => pin.Position));
             s.Run("back");
-            Assert.Contains("Van One", Rows(s));
+            Assert.Contains("Van One", DeviceNames(s));
             Assert.InRange(s.Host.OnMain(() => App.Api.Devices.First(d => d.Name == "Van One").Odometer), 50000, 50010);
         }
 
@@ -49,7 +49,7 @@ namespace RalmeLio.Tests
             Assert.Contains("ALERT \"\" \"Failed to save the device settings.\"", s.Run("tap btnSave"));
             s.Run("alert OK");
             s.Run("wait 6");
-            Assert.Contains("Car 2", Rows(s));
+            Assert.Contains("Car 2", DeviceNames(s));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace RalmeLio.Tests
 
         static CacheModel Stored() => new StorageModel().LoadFromStorage().Result;
 
-        static string Page(string screen) => screen.Substring(screen.IndexOf("== ")).Split('\n')[0];
+        static string PageHeading(string screen) => screen.Substring(screen.IndexOf("== ")).Split('\n')[0];
 
         /// <summary>The host goes quiet between an await on storage and the next step under load, so steps that
         /// read or write the stored cache are waited for: the screen until it holds the text.</summary>
@@ -28,17 +28,17 @@ namespace RalmeLio.Tests
 
         static string OpenServerPage(AppSession s) => Until(s, s.Run("tap imgLogo 8"), "txtCustom = \"http");
 
-        static void Stays(System.Func<bool> condition) => Assert.True(System.Threading.SpinWait.SpinUntil(condition, 10000));
+        static void Becomes(System.Func<bool> condition) => Assert.True(System.Threading.SpinWait.SpinUntil(condition, 10000));
 
         [Fact]
         public void EightQuickLogoTapsOpenTheServerPageWhoseOkKeepsTheAddressAndSwitchesAndCancelDoesNot()
         {
             using var s = new AppSession(login: false);
-            Assert.Equal("== MainPage ==", Page(s.Run("tap imgLogo 7")));
+            Assert.Equal("== MainPage ==", PageHeading(s.Run("tap imgLogo 7")));
             s.Run("wait 1");
-            Assert.Equal("== ServerUrlPage ==", Page(OpenServerPage(s)));
+            Assert.Equal("== ServerUrlPage ==", PageHeading(OpenServerPage(s)));
             s.Run("type txtCustom http://127.0.0.1:1/");
-            Assert.Equal("== MainPage ==", Page(s.Run("tap Cancel")));
+            Assert.Equal("== MainPage ==", PageHeading(s.Run("tap Cancel")));
             Assert.Equal(s.ServerUrl, App.Api.ApiUrl);
             Assert.Equal(s.ServerUrl, Stored().ApiUrl);
 
@@ -47,7 +47,7 @@ namespace RalmeLio.Tests
             Assert.Contains("btnAppSettings \"App Settings\"", s.Run("tap chkQuality"));
             s.Run("type txtCustom http://127.0.0.1:1/");
             s.Run("tap OK");
-            Stays(() => Stored().ApiUrl == "http://127.0.0.1:1/" && App.Api.ApiUrl == "http://127.0.0.1:1/");
+            Becomes(() => Stored().ApiUrl == "http://127.0.0.1:1/" && App.Api.ApiUrl == "http://127.0.0.1:1/");
 
             s.Restart();
             string screen = OpenServerPage(s);
@@ -64,7 +64,7 @@ namespace RalmeLio.Tests
             s.Run("type txtUsername demo");
             s.Run("type txtPassword demo");
             string screen = Until(s, s.Run("tap Login 2"), "lvwDevices: 4 items");
-            Assert.Equal("== MapPage ==", Page(screen));
+            Assert.Equal("== MapPage ==", PageHeading(screen));
             Assert.Contains("lvwDevices: 4 items", screen);
             Assert.Single(App.Api.CallLog, c => c.Message.Contains("MobileApp/Login?"));
         }
@@ -77,7 +77,7 @@ namespace RalmeLio.Tests
         {
             using var s = new AppSession(login: false, serverUp: serverUp);
             string screen = Until(s, user == null ? s.Run("tap Login") : s.Login(user: user, password: password), "lblError");
-            Assert.Equal("== MainPage ==", Page(screen));
+            Assert.Equal("== MainPage ==", PageHeading(screen));
             Assert.Contains("lblError \"" + text + "\"", screen);
         }
 
@@ -94,15 +94,15 @@ namespace RalmeLio.Tests
             Assert.Equal("demo", View<Entry>(s, "txtPassword").Text);
             OpenServerPage(s);
             s.Run("tap chkAppSettings");
-            Stays(() => Stored().AppSettings);
+            Becomes(() => Stored().AppSettings);
             s.Run("tap Cancel");
 
             Assert.Contains("lvwLogins: 0 items", s.Run("tap Clear"));
-            Stays(() => Stored().Logins.Count == 0);
+            Becomes(() => Stored().Logins.Count == 0);
             Assert.True(Stored().AppSettings);
             s.Restart();
             string screen = s.Run("wait 1");
-            Assert.Equal("== MainPage ==", Page(screen));
+            Assert.Equal("== MainPage ==", PageHeading(screen));
             Assert.Contains("lvwLogins: 0 items", screen);
         }
 
@@ -112,12 +112,12 @@ namespace RalmeLio.Tests
             using var s = new AppSession(login: false);
             Login(s);
             s.Restart();
-            Assert.Equal("== MainPage ==", Page(s.Run("wait 1")));
+            Assert.Equal("== MainPage ==", PageHeading(s.Run("wait 1")));
             Login(s, remember: true);
-            Assert.Equal("== MapPage ==", Page(Until(s, s.Restart(), "== MapPage ==")));
+            Assert.Equal("== MapPage ==", PageHeading(Until(s, s.Restart(), "== MapPage ==")));
             s.Run("tap Settings");
             s.Run("tap \"Log out\"");
-            Assert.Equal("== MainPage ==", Page(s.Run("wait 1")));
+            Assert.Equal("== MainPage ==", PageHeading(s.Run("wait 1")));
         }
 
         [Fact]
@@ -138,11 +138,11 @@ namespace RalmeLio.Tests
             s.Run("tap chkAppSettings");
             Assert.Contains("txtTimeout = \"10\"", Until(s, s.Run("tap btnAppSettings"), "txtTimeout = \"1"));
             s.Run("type txtTimeout 25");
-            Assert.Equal("== ServerUrlPage ==", Page(Until(s, s.Run("tap OK"), "== ServerUrlPage ==")));
+            Assert.Equal("== ServerUrlPage ==", PageHeading(Until(s, s.Run("tap OK"), "== ServerUrlPage ==")));
             Assert.Equal(25, App.Api.ApiTimeout);
             Assert.Equal(25, Stored().Timeout);
             s.Restart();
-            Stays(() => App.Api.ApiTimeout == 25);
+            Becomes(() => App.Api.ApiTimeout == 25);
         }
 
         [Fact]
@@ -191,7 +191,7 @@ namespace RalmeLio.Tests
             s.Run("type txtPassword wrong");
             Assert.Contains("lblError \"Invalid login details\"", Until(s, s.Run("tap Login"), "lblError"));
             s.Run("pick lvwLogins 0");
-            Assert.Equal("== MapPage ==", Page(Until(s, s.Run("tap Login"), "== MapPage ==")));
+            Assert.Equal("== MapPage ==", PageHeading(Until(s, s.Run("tap Login"), "== MapPage ==")));
         }
     }
 }

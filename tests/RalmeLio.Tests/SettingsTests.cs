@@ -179,7 +179,7 @@ namespace RalmeLio.Tests
             Assert.Equal(250, lFence.RadiusMetres, 3);
             Assert.True(lFence.AlertOnExit && !lFence.AlertOnEntry);
             Assert.Equal(53.4106, lFence.Path.Single().Latitude, 4);
-            var lMap = s.Host.OnMain(() => ((Page)Application.Current.MainPage).FindByName<CMMap>("MainMap"));
+            var lMap = s.Host.OnMain(() => Application.Current.MainPage.FindByName<CMMap>("MainMap"));
             Assert.Same(s.Host.OnMain(() => App.Api.Fences), lMap.Fences);
 
             s.Run("tap Home");

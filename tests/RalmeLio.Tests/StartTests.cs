@@ -16,7 +16,7 @@ namespace RalmeLio.Tests
                 Assert.Equal(Android.OS.Build.GetSerial(), ApiAccess.SerialNo);
                 Assert.IsType<MainPage>(session.Host.CurrentPage);
                 Assert.Contains("txtAccount", session.Screen);
-                var renderer = session.Host.OnMain(() => Platform.GetRenderer(((MainPage)session.Host.CurrentPage).FindByName<Entry>("txtAccount")));
+                var renderer = session.Host.OnMain(() => Platform.GetRenderer(session.Host.CurrentPage.FindByName<Entry>("txtAccount")));
                 Assert.IsType<RalmeLio.Droid.CMBorderTextboxRenderer>(renderer);
             }
         }
@@ -37,7 +37,7 @@ namespace RalmeLio.Tests
         {
             using (var session = new AppSession())
             {
-                var groups = session.Host.OnMain(() => ((Page)session.Host.CurrentPage).FindByName<CMPicker>("cmbGroups"));
+                var groups = session.Host.OnMain(() => session.Host.CurrentPage.FindByName<CMPicker>("cmbGroups"));
                 session.Run("tap cmbGroups");
                 var last = session.Host.OnMain(() => groups.Items.Count - 1);
                 session.Run("choose " + session.Host.OnMain(() => groups.Items[last]));
