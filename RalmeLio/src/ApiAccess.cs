@@ -1809,21 +1809,21 @@ namespace RalmeLio
 					}
 					if (mPanelUrl == null)
 					{
-						string lResult2;
+						string lPanelUrl;
 
 						if (ApiUrl.ToLower().Contains("api.tracker.example"))
 						{
-							lResult2 = ApiUrl.Replace("api.tracker.example", "login.tracker.example/tracking");
+							lPanelUrl = ApiUrl.Replace("api.tracker.example", "login.tracker.example/tracking");
 						}
 						else 
 						{
-							lResult2 = ApiUrl.Substring(0, ApiUrl.TrimEnd("/".ToCharArray()).LastIndexOf("/")) + "/tracking/";
+							lPanelUrl = ApiUrl.Substring(0, ApiUrl.TrimEnd("/".ToCharArray()).LastIndexOf("/")) + "/tracking/";
 						}
-						if (!lResult2.EndsWith("/"))
+						if (!lPanelUrl.EndsWith("/"))
 						{
-							lResult2 = lResult2 + "/";
+							lPanelUrl = lPanelUrl + "/";
 						}
-						mPanelUrl = new Uri(lResult2);
+						mPanelUrl = new Uri(lPanelUrl);
 					}
 					lResult = mPanelUrl;
 				}
